@@ -1,0 +1,35 @@
+using System;
+using System.Linq;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace ColonyDefense
+{
+    /// <summary>
+    /// Layout must match the effect's vertex input: Velocity is bound as Normal, Random as Color,
+    /// and Time as a texture coordinate.
+    /// </summary>
+    struct ParticleVertex
+    {
+        public Vector3 Position;
+        public Vector3 Velocity;
+        public Color Random;
+        public float Time;
+
+		/// <summary>
+		/// Size of the vertex in bytes
+		/// </summary>
+        public const int SizeInBytes = 32;
+
+		/// <summary>
+		/// Vertex elements we apply
+		/// </summary>
+        public static readonly VertexElement[] VertexElements = new VertexElement[]
+        {
+            new VertexElement(0, 0, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Position, 0),
+            new VertexElement(0, 12, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Normal, 0),
+            new VertexElement(0, 24, VertexElementFormat.Color, VertexElementMethod.Default, VertexElementUsage.Color, 0),
+            new VertexElement(0, 28, VertexElementFormat.Single, VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 0),
+        };
+    }
+}

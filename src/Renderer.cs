@@ -1,0 +1,23 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Net;
+using Microsoft.Xna.Framework.Storage;
+
+using ColonyDefense;
+
+namespace ColonyDefense
+{
+    /// <summary>
+    /// Holds no state, and its constructor does nothing.
+    /// </summary>
+    class Renderer
+    {
+        public Renderer()
+        {
+        }
+    }
+}
