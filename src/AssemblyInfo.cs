@@ -9,3 +9,4 @@ using System.Runtime.CompilerServices;
 // set of attributes. Change these attribute values to modify the information
 // associated with an assembly.
 [assembly:AssemblyTitle("ColonyDefense")]
+[assembly: InternalsVisibleTo("ColonyDefense.Tests")]

@@ -833,7 +833,7 @@ namespace ColonyDefense
            // event is swallowed. Setting HandledInput stops the Update loop from passing the frame
            // to later buttons, so nothing else reacts while a tower is being placed, upgraded or
            // sold.
-           if (towerManager.GetCurrentState() != TowerManager.TowerManagerStates.NO_TOWER_SELECTED)
+           if (towerManager.GetCurrentState() != TowerManager.CurrentState.Normal)
            {
                HandledInput = true;
                return;

@@ -866,7 +866,7 @@ namespace ColonyDefense
         public void CallBack(IActionEvent e)
         {
             //Ignore if the game is in pause, and just pass through
-            if (towerManager.GetCurrentState() != TowerManager.TowerManagerState.Normal)
+            if (towerManager.GetCurrentState() != TowerManager.CurrentState.Normal)
             {
                 HandledInput = true;
                 return;

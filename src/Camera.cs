@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using ColonyDefense;
-using ColonyDefense.Network;
 
 /// <summary>
 /// Arc-ball camera. Position orbits around Target, and m_Qrotation holds the accumulated

@@ -77,7 +77,7 @@ namespace ColonyDefense
             // There is no try here, so a disconnected device throws to the caller, unlike
             // PreferencesExists, which reports false.
             StorageContainer c = storageDevice.OpenContainer(AppName);
-            if (File.Exists(Path.Combine(c.Path, saveName)))
+            if (File.Exists(System.IO.Path.Combine(c.Path, saveName)))
             {
                 c.Dispose();
                 return true;
@@ -117,7 +117,7 @@ namespace ColonyDefense
 
             noPreviousSaveData = true;
 
-            string p = Path.Combine(c.Path, saveName);
+            string p = System.IO.Path.Combine(c.Path, saveName);
 
             // FileMode.Create truncates an existing file, replacing the previous save.
             Stream w = File.Open(p, FileMode.Create);
@@ -138,7 +138,7 @@ namespace ColonyDefense
         {
             StorageContainer c = storageDevice.OpenContainer(AppName);
 
-            string p = Path.Combine(c.Path, "prefs.dat");
+            string p = System.IO.Path.Combine(c.Path, "prefs.dat");
 
             FileStream w = File.Open(p, FileMode.Create);
 
@@ -161,7 +161,7 @@ namespace ColonyDefense
                 {
                     StorageContainer c = storageDevice.OpenContainer(AppName);
 
-                    string p = Path.Combine(c.Path, "prefs.dat");
+                    string p = System.IO.Path.Combine(c.Path, "prefs.dat");
 
                     FileStream w = File.Open(p, FileMode.Open);
 
@@ -192,7 +192,7 @@ namespace ColonyDefense
             try
             {
                 StorageContainer c = storageDevice.OpenContainer(AppName);
-                if (File.Exists(Path.Combine(c.Path, "prefs.dat")))
+                if (File.Exists(System.IO.Path.Combine(c.Path, "prefs.dat")))
                 {
                     c.Dispose();
                     return true;
@@ -257,7 +257,7 @@ namespace ColonyDefense
                 SaveFile sf = new SaveFile();
                 sf.PopulateSaveData(ref stats);
 
-                string p = Path.Combine(c.Path, saveName);
+                string p = System.IO.Path.Combine(c.Path, saveName);
 
                 Stream w = File.Open(p, FileMode.Create);
 
@@ -283,7 +283,7 @@ namespace ColonyDefense
             {
                 StorageContainer c = storageDevice.OpenContainer(AppName);
 
-                string p = Path.Combine(c.Path, saveName);
+                string p = System.IO.Path.Combine(c.Path, saveName);
 
                 FileStream w = File.Open(p, FileMode.Open);
 

@@ -564,7 +564,7 @@ namespace ColonyDefense
             // While messages are queued, only the pad's Start button pauses.
             if (this.messagePane.Count == 0)
             {
-                if ((input.WasButtonPressed(1, InputManager.ButtonType.Start) || input.WasKeyPressed(Keys.Escape)) && this.towerManager.state == TowerManager.TowerState.Normal)
+                if ((input.WasButtonPressed(1, InputManager.ButtonType.Start) || input.WasKeyPressed(Keys.Escape)) && this.towerManager.state == TowerManager.CurrentState.Normal)
                 {
                    
                     this.isUpdateable = false;

@@ -307,7 +307,7 @@ namespace ColonyDefense
                 sb.DrawString(sf, button.Text, new Vector2(buttonLocation.X + ((button.GetButtonSize().Width / 2) - (tempVector2.X / 2)), (buttonLocation.Y + ((button.GetButtonSize().Height / 2) - (tempVector2.Y / 2))) + 1), Color.White);
             }
             // The navigation hint image is drawn only when the language is English.
-            if (StaticUtilities.GetCurrentLanguage()==Language.English)
+            if (StaticUtilities.GetCurrentLanguage()==CurrentLanguage.English)
             {
 
             // Anchors the hint to the bottom-right corner of the title-safe area so it stays

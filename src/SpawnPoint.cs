@@ -1,4 +1,3 @@
-using ColonyDefense.Gameplay;
 using Microsoft.Xna.Framework;
 using System.Collections.Generic;
 

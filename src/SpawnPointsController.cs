@@ -100,7 +100,7 @@ namespace ColonyDefense
 			// This reads from the file system next to the executable instead of through the
 			// ContentManager, so the XML has to be shipped as loose files under
 			// Content\Common\XML.
-			XmlReader reader = XmlReader.Create (screenManager.game.fileUtility.GetApplicationPathName()+"\\Content" + "\\Common\\XML\\" + levelID + "-SpawnPoints.xml");
+			XmlReader reader = XmlReader.Create (screenManager.game.fileUtility.GetApplicationPathName()+"/Content" + "/Common/XML/" + levelID + "-SpawnPoints.xml");
 
 			while (reader.ReadToFollowing("SpawnPoint"))
 			{
@@ -281,7 +281,7 @@ namespace ColonyDefense
         {
             EnemyTypes = new Dictionary<int, Enemy>();
 
-			XmlReader reader = XmlReader.Create(screenManager.game.fileUtility.GetApplicationPathName()+"\\Content" + "\\Common\\XML\\EnemyUnits.xml");
+			XmlReader reader = XmlReader.Create(screenManager.game.fileUtility.GetApplicationPathName()+"/Content" + "/Common/XML/EnemyUnits.xml");
             
             while (reader.ReadToFollowing("Enemy"))
             {
@@ -334,7 +334,7 @@ namespace ColonyDefense
 
         private void CreateEnemies(string levelID)
         {
-            string fullName = screenManager.game.fileUtility.GetApplicationPathName()+"\\Content" + "\\Common\\XML\\" + levelID + "-Enemies.xml";
+            string fullName = screenManager.game.fileUtility.GetApplicationPathName()+"/Content" + "/Common/XML/" + levelID + "-Enemies.xml";
 
             XmlReader reader = XmlReader.Create(fullName);
             

@@ -141,7 +141,7 @@ namespace ColonyDefense
 
             // Outside the NORMAL tower state there is no targeting or firing, and the reticle
             // keeps its previous state.
-            if (towerManager.GetCurrentState() == TowerManager.State.NORMAL)
+            if (towerManager.GetCurrentState() == TowerManager.CurrentState.Normal)
             {
                 #region detecting enemy collision
                 {
