@@ -36,6 +36,21 @@ namespace ColonyDefense
             private string theMessage;
             public MsgOptions options;
             public string[] MessageLines;
+
+            /// <summary>
+            /// One line per '\n' in the text, padded with empty lines to the five Draw shows.
+            /// </summary>
+            public Messages(string msg, MsgOptions opts)
+            {
+                theMessage = msg;
+                options = opts;
+                List<string> lines = new List<string>(msg.Replace("\r", "").Split('\n'));
+                while (lines.Count < 5)
+                {
+                    lines.Add(string.Empty);
+                }
+                MessageLines = lines.ToArray();
+            }
         }
 
         Texture2D msgPaneTexture;
