@@ -1365,6 +1365,7 @@ namespace ColonyDefense
 			FullscreenButton.SetEnabled(false);
 			FullscreenButton.SetVisible(false);
 			FullscreenButton.SetFocus(false);
+			DifficultyButton.SetEnabled(true);
 			VolumeButton.SetFocus(false);
 			VolumeButton.SetEnabled(true);
 			ControllerButton.SetFocus(false);
