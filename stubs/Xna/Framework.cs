@@ -357,8 +357,6 @@ namespace Microsoft.Xna.Framework
     {
         private TimeSpan elapsedGameTime, totalGameTime, totalRealTime;
 
-        public GameTime() { }
-
         public TimeSpan ElapsedGameTime { get { return elapsedGameTime; } }
         public TimeSpan TotalGameTime { get { return totalGameTime; } }
         public TimeSpan TotalRealTime { get { return totalRealTime; } }
