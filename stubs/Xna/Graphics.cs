@@ -233,15 +233,11 @@ namespace Microsoft.Xna.Framework.Graphics
     public enum SpriteEffects { None = 0, FlipHorizontally = 1, FlipVertically = 2 }
 
     // Draws nothing, but checks Begin/End pairing as XNA does.
-    public class SpriteBatch : IDisposable
+    public class SpriteBatch
     {
         private bool inBeginEndPair;
 
         public SpriteBatch(GraphicsDevice graphicsDevice) { }
-
-        public void Begin() { Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None, Matrix.Identity); }
-        public void Begin(SpriteBlendMode blendMode) { Begin(blendMode, SpriteSortMode.Deferred, SaveStateMode.None, Matrix.Identity); }
-        public void Begin(SpriteBlendMode blendMode, SpriteSortMode sortMode, SaveStateMode stateMode) { Begin(blendMode, sortMode, stateMode, Matrix.Identity); }
 
         public void Begin(SpriteBlendMode blendMode, SpriteSortMode sortMode, SaveStateMode stateMode, Matrix transformMatrix)
         {
@@ -278,7 +274,5 @@ namespace Microsoft.Xna.Framework.Graphics
             Vector2 origin, Vector2 scale, SpriteEffects effects, float layerDepth) { CheckBegun(); }
 
         public void DrawString(SpriteFont spriteFont, string text, Vector2 position, Color color) { CheckBegun(); }
-
-        public void Dispose() { }
     }
 }
