@@ -116,6 +116,14 @@ namespace ColonyDefense.Tests
         }
 
         [Fact]
+        public void DifficultyCanBeChosenAfterTheVideoListCloses()
+        {
+            GameDriver d = new GameDriver();
+            OpenOptions(d, Keys.Down, Keys.Down, Keys.Down, Keys.Enter, Keys.Escape, Keys.Up, Keys.Up, Keys.Up, Keys.Up, Keys.Enter, Keys.Enter);
+            Assert.Equal(0.5f, SavedPrefs(d).Difficulty);
+        }
+
+        [Fact]
         public void VolumeStepsApplyToTheSoundCategoriesAtOnce()
         {
             GameDriver d = new GameDriver();
