@@ -33,14 +33,7 @@ namespace ColonyDefense
                     world = world * bone.Transform;
                 }
 
-                // The radius grows with the largest scale along any axis.
-                Vector3 origin = Vector3.Transform(Vector3.Zero, world);
-                float scale = MathHelper.Max(Vector3.Distance(Vector3.Transform(Vector3.UnitX, world), origin),
-                    MathHelper.Max(Vector3.Distance(Vector3.Transform(Vector3.UnitY, world), origin),
-                                   Vector3.Distance(Vector3.Transform(Vector3.UnitZ, world), origin)));
-
-                CollisionSpheres.Add(new BoundingSphere(Vector3.Transform(m.BoundingSphere.Center, world),
-                    m.BoundingSphere.Radius * scale));
+                CollisionSpheres.Add(m.BoundingSphere.Transform(world));
             }
         }
 

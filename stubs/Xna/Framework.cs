@@ -225,6 +225,15 @@ namespace Microsoft.Xna.Framework
             float r = Radius + sphere.Radius;
             return Vector3.To(Center - sphere.Center).LengthSquared() <= r * r;
         }
+
+        public BoundingSphere Transform(Matrix matrix)
+        {
+            // The radius grows with the largest scale along any axis.
+            float scaleSq = Math.Max(matrix.M11 * matrix.M11 + matrix.M12 * matrix.M12 + matrix.M13 * matrix.M13,
+                Math.Max(matrix.M21 * matrix.M21 + matrix.M22 * matrix.M22 + matrix.M23 * matrix.M23,
+                         matrix.M31 * matrix.M31 + matrix.M32 * matrix.M32 + matrix.M33 * matrix.M33));
+            return new BoundingSphere(Vector3.Transform(Center, matrix), Radius * (float)Math.Sqrt(scaleSq));
+        }
     }
 
     public struct Ray
