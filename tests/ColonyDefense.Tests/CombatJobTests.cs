@@ -1,9 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
-using System.Xml.Serialization;
 using ColonyDefense;
 using ColonyDefense.Audio;
 using Microsoft.Xna.Framework;
@@ -48,12 +45,6 @@ namespace ColonyDefense.Tests
         {
             d.Press(key);
             d.Press(Keys.Enter);
-        }
-
-        /// <summary>Moves a test-made GameTime on by the given step, as a game tick does.</summary>
-        private static void Advance(GameTime gt, TimeSpan step)
-        {
-            typeof(GameTime).GetMethod("Advance", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(gt, new object[] { step });
         }
 
         /// <summary>Kills every live enemy through the enemies' health until the level is won.</summary>
@@ -222,9 +213,7 @@ namespace ColonyDefense.Tests
             Assert.True(stats.LevelStats[1].LevelComplete);
             Assert.False(stats.LevelStats[2].LevelLocked);
             Assert.Equal(2, stats.talentPointsAvailable); // first win, no losses
-            SaveFile saved;
-            using (Stream s = File.OpenRead(System.IO.Path.Combine(d.SaveFolder, "CD-SaveData.dat")))
-                saved = (SaveFile)new XmlSerializer(typeof(SaveFile)).Deserialize(s);
+            SaveFile saved = d.ReadSave();
             Assert.True(saved.s1.LevelComplete);
             Assert.Equal(2, saved.talentPointsAvailable);
 
@@ -347,7 +336,7 @@ namespace ColonyDefense.Tests
             ExplosionParticleSystem ps = new ExplosionParticleSystem(null, null, ref device); // 100 max, 2 s
             ps.Initialize();
             GameTime gt = new GameTime();
-            Action<double> step = s => { Advance(gt, TimeSpan.FromSeconds(s)); ps.Update(ref gt); };
+            Action<double> step = s => { GameDriver.Advance(gt, TimeSpan.FromSeconds(s)); ps.Update(ref gt); };
 
             for (int i = 0; i < 60; i++)
                 ps.AddParticle(Vector3.Zero, Vector3.Zero);
@@ -372,7 +361,7 @@ namespace ColonyDefense.Tests
             double[] steps = { 500, 600, 1000, 600 };
             for (int i = 0; i < steps.Length; i++)
             {
-                Advance(gt, TimeSpan.FromMilliseconds(steps[i]));
+                GameDriver.Advance(gt, TimeSpan.FromMilliseconds(steps[i]));
                 b.Update(ref gt);
                 Assert.Equal(expected[i], b.result, 3);
             }

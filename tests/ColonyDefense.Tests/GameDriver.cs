@@ -3,6 +3,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Xml.Serialization;
 using ColonyDefense;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -34,6 +35,40 @@ namespace ColonyDefense.Tests
         public string SaveFolder
         {
             get { return System.IO.Path.Combine(Home, "SavedGames", "ColonyDefense", "ColonyDefense"); }
+        }
+
+        public string SavePath
+        {
+            get { return System.IO.Path.Combine(SaveFolder, "CD-SaveData.dat"); }
+        }
+
+        public string PrefsPath
+        {
+            get { return System.IO.Path.Combine(SaveFolder, "prefs.dat"); }
+        }
+
+        public SaveFile ReadSave()
+        {
+            using (Stream r = File.OpenRead(SavePath))
+                return (SaveFile)new XmlSerializer(typeof(SaveFile)).Deserialize(r);
+        }
+
+        public Preferences ReadPrefs()
+        {
+            using (Stream r = File.OpenRead(PrefsPath))
+                return (Preferences)new XmlSerializer(typeof(Preferences)).Deserialize(r);
+        }
+
+        /// <summary>The volume the game last gave one of its sound categories.</summary>
+        public float CategoryVolume(string category)
+        {
+            return (float)Field(Field(Field(Game.soundManager, category), "state"), "Volume");
+        }
+
+        /// <summary>Moves a test-made GameTime on by one step, as a game tick does.</summary>
+        public static void Advance(GameTime gameTime, TimeSpan step)
+        {
+            typeof(GameTime).GetMethod("Advance", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(gameTime, new object[] { step });
         }
 
         public ScreenManager Screens
@@ -102,14 +137,17 @@ namespace ColonyDefense.Tests
             Tick();
         }
 
-        /// <summary>A left click at the given screen point: pressed for one frame, then released.</summary>
+        /// <summary>
+        /// A left click at the given screen point: pressed for one frame, then let go with the mouse moved away from
+        /// every button, so hovering doesn't take the focus afterwards.
+        /// </summary>
         public void Click(int x, int y)
         {
             Mouse.SetState(new MouseState(x, y, 0, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released));
             Tick();
             Mouse.SetState(new MouseState(x, y, 0, ButtonState.Pressed, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released));
             Tick();
-            Mouse.SetState(new MouseState(x, y, 0, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released));
+            Release();
             Tick();
         }
 

@@ -1,5 +1,3 @@
-using System.IO;
-using System.Xml.Serialization;
 using ColonyDefense;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -8,22 +6,11 @@ namespace ColonyDefense.Tests
 {
     public class HelpOptionsJobTests
     {
-        // A left click at a screen point, then the mouse is let go away from every button.
-        private static void ClickAt(GameDriver d, int x, int y)
-        {
-            Mouse.SetState(new MouseState(x, y, 0, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released));
-            d.Tick();
-            Mouse.SetState(new MouseState(x, y, 0, ButtonState.Pressed, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released));
-            d.Tick();
-            GameDriver.Release();
-            d.Tick();
-        }
-
         // Main menu → "Help" (button at 185,568, 300x50).
         private static HelpScreen OpenHelp(GameDriver d)
         {
             d.ToMainMenu();
-            ClickAt(d, 335, 593);
+            d.Click(335, 593);
             return d.WaitFor<HelpScreen>();
         }
 
@@ -31,22 +18,11 @@ namespace ColonyDefense.Tests
         private static OptionsScreen OpenOptions(GameDriver d, params Keys[] keys)
         {
             OpenHelp(d);
-            ClickAt(d, 335, 537);
+            d.Click(335, 537);
             OptionsScreen o = d.WaitFor<OptionsScreen>();
             foreach (Keys k in keys)
                 d.Press(k);
             return o;
-        }
-
-        private static Preferences SavedPrefs(GameDriver d)
-        {
-            using (FileStream f = File.OpenRead(System.IO.Path.Combine(d.SaveFolder, "prefs.dat")))
-                return (Preferences)new XmlSerializer(typeof(Preferences)).Deserialize(f);
-        }
-
-        private static float CategoryVolume(GameDriver d, string category)
-        {
-            return (float)GameDriver.Field(GameDriver.Field(GameDriver.Field(d.Game.soundManager, category), "state"), "Volume");
         }
 
         [Fact]
@@ -96,7 +72,7 @@ namespace ColonyDefense.Tests
         {
             GameDriver d = new GameDriver();
             OpenHelp(d);
-            ClickAt(d, 335, 593);
+            d.Click(335, 593);
             d.WaitFor<CreditsScreen>();
             d.Press(Keys.Enter);
             d.WaitFor<MainMenuScreen>();
@@ -109,10 +85,10 @@ namespace ColonyDefense.Tests
             GameDriver d = new GameDriver();
             OpenOptions(d, Keys.Enter, Keys.Enter);
             Assert.Equal(0.5f, d.Game.preferences.Difficulty);
-            Assert.Equal(0.5f, SavedPrefs(d).Difficulty);
+            Assert.Equal(0.5f, d.ReadPrefs().Difficulty);
             d.Press(Keys.Down);
             d.Press(Keys.Enter);
-            Assert.Equal(1.0f, SavedPrefs(d).Difficulty);
+            Assert.Equal(1.0f, d.ReadPrefs().Difficulty);
         }
 
         [Fact]
@@ -120,7 +96,7 @@ namespace ColonyDefense.Tests
         {
             GameDriver d = new GameDriver();
             OpenOptions(d, Keys.Down, Keys.Down, Keys.Down, Keys.Enter, Keys.Escape, Keys.Up, Keys.Up, Keys.Up, Keys.Up, Keys.Enter, Keys.Enter);
-            Assert.Equal(0.5f, SavedPrefs(d).Difficulty);
+            Assert.Equal(0.5f, d.ReadPrefs().Difficulty);
         }
 
         [Fact]
@@ -129,11 +105,11 @@ namespace ColonyDefense.Tests
             GameDriver d = new GameDriver();
             OpenOptions(d, Keys.Down, Keys.Enter, Keys.Left);
             Assert.Equal(0.9f, d.Game.preferences.SFXVolume, 4);
-            Assert.Equal(0.9f, CategoryVolume(d, "sfxCategory"), 4);
+            Assert.Equal(0.9f, d.CategoryVolume("sfxCategory"), 4);
             d.Press(Keys.Down);
             d.Press(Keys.Right);
             Assert.Equal(0.9f, d.Game.preferences.MusicVolume, 4);
-            Assert.Equal(0.9f, CategoryVolume(d, "musicCategory"), 4);
+            Assert.Equal(0.9f, d.CategoryVolume("musicCategory"), 4);
         }
 
         [Fact]
@@ -142,12 +118,12 @@ namespace ColonyDefense.Tests
             GameDriver d = new GameDriver();
             OpenOptions(d, Keys.Down, Keys.Enter, Keys.Right);
             Assert.Equal(1.0f, d.Game.preferences.SFXVolume);
-            Assert.Equal(1.0f, CategoryVolume(d, "sfxCategory"));
+            Assert.Equal(1.0f, d.CategoryVolume("sfxCategory"));
             d.Press(Keys.Down);
             for (int i = 0; i < 9; i++)
                 d.Press(Keys.Left);
             Assert.Equal(0.0f, d.Game.preferences.MusicVolume);
-            Assert.Equal(0.0f, CategoryVolume(d, "musicCategory"));
+            Assert.Equal(0.0f, d.CategoryVolume("musicCategory"));
         }
 
         [Fact]
@@ -169,10 +145,10 @@ namespace ColonyDefense.Tests
             GameDriver d = new GameDriver();
             OpenOptions(d, Keys.Down, Keys.Down, Keys.Down, Keys.Enter);
             // Fullscreen toggle at 690,120; list rows 399x37 from 690,206: 1024x768, 1280x720, 1280x960, 1920x1080.
-            ClickAt(d, 840, 145);
+            d.Click(840, 145);
             Assert.True(d.Game.preferences.FullScreen);
             Assert.True(d.Game.graphics.GraphicsDevice.PresentationParameters.IsFullScreen);
-            ClickAt(d, 890, 206 + 3 * 37 + 18);
+            d.Click(890, 206 + 3 * 37 + 18);
             Assert.Equal(1920, d.Game.preferences.ScreenWidth);
             Assert.Equal(1920, d.Game.graphics.GraphicsDevice.PresentationParameters.BackBufferWidth);
             Assert.Equal(1080, d.Game.graphics.GraphicsDevice.PresentationParameters.BackBufferHeight);
@@ -185,12 +161,12 @@ namespace ColonyDefense.Tests
             GameDriver d = new GameDriver();
             OpenOptions(d, Keys.Down, Keys.Enter, Keys.Left, Keys.Escape, Keys.Escape);
             d.WaitFor<HelpScreen>();
-            Assert.Equal(0.9f, SavedPrefs(d).SFXVolume, 4);
+            Assert.Equal(0.9f, d.ReadPrefs().SFXVolume, 4);
 
             GameDriver again = new GameDriver(d.Home);
             again.ToMainMenu();
             Assert.Equal(0.9f, again.Game.preferences.SFXVolume, 4);
-            Assert.Equal(0.9f, CategoryVolume(again, "sfxCategory"), 4);
+            Assert.Equal(0.9f, again.CategoryVolume("sfxCategory"), 4);
         }
     }
 }

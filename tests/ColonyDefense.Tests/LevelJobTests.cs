@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using ColonyDefense;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -86,7 +85,7 @@ namespace ColonyDefense.Tests
             d.WaitFor<LevelSelectScreen>();
             Assert.Equal(1, d.Game.Stats.talents.TalentDictionary[TalentType.TowerCost].currentLevel);
             Assert.Equal(1, d.Game.Stats.talentPointsAvailable);
-            SaveFile saved = ReadSave(d);
+            SaveFile saved = d.ReadSave();
             Assert.Equal(1, saved.t1.currentLevel);
             Assert.Equal(1, saved.talentPointsAvailable);
         }
@@ -209,7 +208,7 @@ namespace ColonyDefense.Tests
         {
             GameDriver d = new GameDriver();
             GameLevel level = ToPlayingLevel(d, null);
-            byte[] save = File.ReadAllBytes(SavePath(d));
+            byte[] save = File.ReadAllBytes(d.SavePath);
 
             d.Press(Keys.Escape);
             Assert.False(level.isUpdateable);
@@ -222,7 +221,7 @@ namespace ColonyDefense.Tests
             d.Press(Keys.Enter);
             d.WaitFor<LevelSelectScreen>();
             Assert.Null(d.Screen<GameLevel>());
-            Assert.Equal(save, File.ReadAllBytes(SavePath(d)));
+            Assert.Equal(save, File.ReadAllBytes(d.SavePath));
         }
 
         // Job 30: population below 1 shows the loss dialog; OK returns to the map, nothing saved.
@@ -231,7 +230,7 @@ namespace ColonyDefense.Tests
         {
             GameDriver d = new GameDriver();
             GameLevel level = ToPlayingLevel(d, null);
-            byte[] save = File.ReadAllBytes(SavePath(d));
+            byte[] save = File.ReadAllBytes(d.SavePath);
             ((Commons)GameDriver.Field(level, "commons")).population = 0;
             d.Tick();
             Assert.Contains(d.Game.TextDescriptions[114], DialogText(d));
@@ -241,7 +240,7 @@ namespace ColonyDefense.Tests
             d.WaitFor<LevelSelectScreen>();
             Assert.False(d.Game.Stats.LevelStats[1].LevelComplete);
             Assert.True(d.Game.Stats.LevelStats[2].LevelLocked);
-            Assert.Equal(save, File.ReadAllBytes(SavePath(d)));
+            Assert.Equal(save, File.ReadAllBytes(d.SavePath));
         }
 
         // RF_Timer: calls back once when its duration is reached, then stays inactive until re-armed.
@@ -314,7 +313,7 @@ namespace ColonyDefense.Tests
         private static GameTime Frame(double ms)
         {
             GameTime t = new GameTime();
-            typeof(GameTime).GetMethod("Advance", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(t, new object[] { TimeSpan.FromMilliseconds(ms) });
+            GameDriver.Advance(t, TimeSpan.FromMilliseconds(ms));
             return t;
         }
 
@@ -363,15 +362,5 @@ namespace ColonyDefense.Tests
             d.Tick();
         }
 
-        private static string SavePath(GameDriver d)
-        {
-            return System.IO.Path.Combine(d.SaveFolder, "CD-SaveData.dat");
-        }
-
-        private static SaveFile ReadSave(GameDriver d)
-        {
-            using (FileStream f = File.OpenRead(SavePath(d)))
-                return (SaveFile)new System.Xml.Serialization.XmlSerializer(typeof(SaveFile)).Deserialize(f);
-        }
     }
 }

@@ -25,8 +25,8 @@ namespace ColonyDefense.Tests
             p.FullScreen = true;
             WritePrefs(d, p);
             d.WaitFor<LogoScreen>();
-            Assert.Equal(0.3f, Volume(d, "musicCategory"));
-            Assert.Equal(0.4f, Volume(d, "ColonyHit"));
+            Assert.Equal(0.3f, d.CategoryVolume("musicCategory"));
+            Assert.Equal(0.4f, d.CategoryVolume("ColonyHit"));
             Assert.Equal(1920, d.Game.GraphicsDevice.Viewport.Width);
             Assert.True(d.Game.graphics.IsFullScreen);
         }
@@ -109,7 +109,7 @@ namespace ColonyDefense.Tests
             d.Press(Keys.Escape);
             Assert.True(menu.isUpdateable);
             Assert.Equal(4, d.Game.Stats.talentPointsAvailable);
-            Assert.Equal(4, ReadSave(d).talentPointsAvailable);
+            Assert.Equal(4, d.ReadSave().talentPointsAvailable);
 
             d.Press(Keys.Enter);
             d.Press(Keys.Enter);
@@ -119,7 +119,7 @@ namespace ColonyDefense.Tests
             Assert.Equal(34, s.LevelStats.Count(l => !l.Value.LevelComplete));
             Assert.All(s.talents.TalentDictionary.Values, t => Assert.Equal(0, t.currentLevel));
             Assert.Equal(0, s.talentPointsAvailable);
-            SaveFile saved = ReadSave(d);
+            SaveFile saved = d.ReadSave();
             Assert.Equal(0, saved.talentPointsAvailable);
             Assert.True(saved.s2.LevelLocked);
             Assert.Equal(0, saved.t7.currentLevel);
@@ -136,7 +136,7 @@ namespace ColonyDefense.Tests
             d.ToMainMenu();
             d.Press(Keys.Down);
             d.Press(Keys.Enter);
-            Assert.True(File.Exists(System.IO.Path.Combine(d.SaveFolder, "CD-SaveData.dat")));
+            Assert.True(File.Exists(d.SavePath));
             Assert.False(d.Game.newGame);
             d.Press(Keys.Enter);
             d.WaitFor<TutorialScreen>(1);
@@ -190,9 +190,9 @@ namespace ColonyDefense.Tests
         {
             GameDriver d = new GameDriver();
             Directory.CreateDirectory(d.SaveFolder);
-            File.WriteAllText(System.IO.Path.Combine(d.SaveFolder, "prefs.dat"), "not xml");
+            File.WriteAllText(d.PrefsPath, "not xml");
             d.WaitFor<LogoScreen>();
-            Assert.Equal(0.8f, Volume(d, "musicCategory"));
+            Assert.Equal(0.8f, d.CategoryVolume("musicCategory"));
             Assert.Equal(1280, d.Game.GraphicsDevice.Viewport.Width);
 
             d = new GameDriver();
@@ -292,20 +292,8 @@ namespace ColonyDefense.Tests
         private static void WritePrefs(GameDriver d, Preferences p)
         {
             Directory.CreateDirectory(d.SaveFolder);
-            using (Stream w = File.Create(System.IO.Path.Combine(d.SaveFolder, "prefs.dat")))
+            using (Stream w = File.Create(d.PrefsPath))
                 new XmlSerializer(typeof(Preferences)).Serialize(w, p);
-        }
-
-        private static SaveFile ReadSave(GameDriver d)
-        {
-            using (Stream r = File.OpenRead(System.IO.Path.Combine(d.SaveFolder, "CD-SaveData.dat")))
-                return (SaveFile)new XmlSerializer(typeof(SaveFile)).Deserialize(r);
-        }
-
-        private static float Volume(GameDriver d, string category)
-        {
-            object state = GameDriver.Field(GameDriver.Field(d.Game.soundManager, category), "state");
-            return (float)GameDriver.Field(state, "Volume");
         }
 
         /// <summary>Index of the one focused main-menu button.</summary>
