@@ -163,7 +163,7 @@ namespace ColonyDefense
 
                     string p = System.IO.Path.Combine(c.Path, "prefs.dat");
 
-                    FileStream w = File.Open(p, FileMode.Open);
+                    using FileStream w = File.Open(p, FileMode.Open);
 
                     XmlSerializer xmld = new XmlSerializer(typeof(Preferences));
 
@@ -285,7 +285,7 @@ namespace ColonyDefense
 
                 string p = System.IO.Path.Combine(c.Path, saveName);
 
-                FileStream w = File.Open(p, FileMode.Open);
+                using FileStream w = File.Open(p, FileMode.Open);
 
 
                 XmlSerializer xmld = new XmlSerializer(typeof(SaveFile));

@@ -207,6 +207,33 @@ namespace ColonyDefense.Tests
             Assert.False(d.Game.preferences.FullScreen);
         }
 
+        // A failed load of prefs.dat or the save leaves neither file locked: the next write of each replaces it.
+        [Fact]
+        public void UnreadableFilesAreRewrittenAfterTheFailedLoad()
+        {
+            GameDriver d = new GameDriver();
+            Directory.CreateDirectory(d.SaveFolder);
+            File.WriteAllText(d.PrefsPath, "not xml");
+            File.WriteAllText(d.SavePath, "not xml");
+            d.ToMainMenu();
+            d.Click(335, 593);
+            d.Click(335, 537);
+            d.WaitFor<OptionsScreen>();
+            d.Press(Keys.Escape);
+            d.WaitFor<HelpScreen>();
+            Assert.Equal(0.8f, d.ReadPrefs().MusicVolume);
+
+            d.Pad(Buttons.B);
+            d.WaitFor<MainMenuScreen>();
+            d.Click(335, 537);
+            d.WaitFor<LevelSelectScreen>();
+            d.Press(Keys.Escape);
+            d.WaitFor<MainMenuScreen>();
+            d.Click(335, 481);
+            d.Press(Keys.Enter);
+            Assert.True(d.ReadSave().s2.LevelLocked);
+        }
+
         // InputManager: a press counts on its first frame only; held keys stay down; a second Update consumes it.
         [Fact]
         public void InputPressCountsOnceAndASecondUpdateConsumesIt()
