@@ -15,7 +15,7 @@ namespace ColonyDefense.Tests
         }
 
         // Help → "Options" (185,512), then the given keys on the options main column.
-        private static OptionsScreen OpenOptions(GameDriver d, params Keys[] keys)
+        internal static OptionsScreen OpenOptions(GameDriver d, params Keys[] keys)
         {
             OpenHelp(d);
             d.Click(335, 537);

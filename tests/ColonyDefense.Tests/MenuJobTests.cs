@@ -215,11 +215,7 @@ namespace ColonyDefense.Tests
             Directory.CreateDirectory(d.SaveFolder);
             File.WriteAllText(d.PrefsPath, "not xml");
             File.WriteAllText(d.SavePath, "not xml");
-            d.ToMainMenu();
-            d.Click(335, 593);
-            d.Click(335, 537);
-            d.WaitFor<OptionsScreen>();
-            d.Press(Keys.Escape);
+            HelpOptionsJobTests.OpenOptions(d, Keys.Escape);
             d.WaitFor<HelpScreen>();
             Assert.Equal(0.8f, d.ReadPrefs().MusicVolume);
 
