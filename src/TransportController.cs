@@ -96,13 +96,12 @@ namespace ColonyDefense
 
         /// <summary>
         /// Pushes a transport along its own local up axis in 200-unit steps until it no longer
-        /// overlaps another transport. The outer loop indexes the dictionary by 0..Count-1, so it
-        /// assumes spawn point IDs are exactly 0, 1, 2 and so on; any other key throws
-        /// KeyNotFoundException.
+        /// overlaps another transport. The outer loop walks the dictionary's spawn point IDs, so
+        /// any IDs work, not only 0, 1, 2 and so on.
         /// </summary>
         public void CheckCollisions(ref Transport trans)
         {
-            for (int i = 0; i < transports.Count; i++)
+            foreach (int i in transports.Keys)
             {
                 for (int x = this.transports[i].Count - 1; x > -1;x-- )
                 {
@@ -152,9 +151,8 @@ namespace ColonyDefense
             }
 
             // Every transport is checked once per other transport in its list, which is quadratic
-            // per spawn point. Here too the dictionary is indexed by count, with the same
-            // assumption of consecutive keys from 0.
-            for (int trCounter = 0; trCounter < transports.Count; trCounter++)
+            // per spawn point. Here too the dictionary is walked by its spawn point IDs.
+            foreach (int trCounter in transports.Keys)
             {
 
                 for (int transCounter = 0; transCounter < transports[trCounter].Count; transCounter++)
@@ -172,7 +170,7 @@ namespace ColonyDefense
             }
 
             // Removes inactive transports; going backwards keeps RemoveAt from skipping entries.
-            for (int i = 0; i < transports.Count; i++)
+            foreach (int i in transports.Keys)
             {
                 for (int q = transports[i].Count-1; q >-1;q-- )
                 {

@@ -202,6 +202,21 @@ namespace ColonyDefense.Tests
             Assert.Contains((List<ScreenFlash>)GameDriver.Field(flashes, "Flashes"), f => f.FlashTexture == flashes.colonyDiedTexture);
         }
 
+        // Job 26: transports gathered under a spawn point ID past the number of spawn points are kept apart and flown.
+        [Fact]
+        public void TransportsUnderAnySpawnPointIdAreKeptApartAndFlown()
+        {
+            GameDriver d = new GameDriver();
+            GameLevel level = ToPlayingLevel(d, null);
+            TransportController transports = (TransportController)GameDriver.Field(level, "transportManager");
+            transports.AddTransport(Vector3.UnitX * 11000, Quaternion.Identity, 2, 5000);
+            transports.AddTransport(Vector3.UnitX * 11000, Quaternion.Identity, 2, 5000);
+            d.Tick();
+            List<Transport> atTwo = ((Dictionary<int, List<Transport>>)GameDriver.Field(transports, "transports"))[2];
+            Assert.Equal(2, atTwo.Count);
+            Assert.False(atTwo[0].boundingSphere.Intersects(atTwo[1].boundingSphere));
+        }
+
         // Job 28: Esc opens the pause dialog; Cancel resumes; OK returns to the map and saves nothing.
         [Fact]
         public void PauseCancelResumesAndOkAbandonsWithoutSaving()
