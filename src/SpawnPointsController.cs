@@ -390,12 +390,12 @@ namespace ColonyDefense
             if (commons.credits > baseCredits)
             {
                 // Credits above the starting amount add their excess ratio to the curve value. For
-                // example, 150 credits on a base of 100 adds 0.5. This changes the shared
-                // curveValue until the next Update overwrites it.
+                // example, 150 credits on a base of 100 adds 0.5. The shared curveValue is left
+                // as it is, so every call in a frame gives the same scaler.
                 creditsScaler = (commons.credits / baseCredits);
                 if (creditsScaler > 1)
                 {
-                    curveValue += (creditsScaler - 1);
+                    return curveValue + (creditsScaler - 1);
                     
                 }
             }

@@ -202,6 +202,19 @@ namespace ColonyDefense.Tests
             Assert.Contains((List<ScreenFlash>)GameDriver.Field(flashes, "Flashes"), f => f.FlashTexture == flashes.colonyDiedTexture);
         }
 
+        // Job 26: the health scaler adds the credits' excess over the start, the same on every call in a frame.
+        [Fact]
+        public void HealthScalerIsTheSameOnEveryCallInAFrame()
+        {
+            GameDriver d = new GameDriver();
+            GameLevel level = ToPlayingLevel(d, null);
+            SpawnPointsController spawns = (SpawnPointsController)GameDriver.Field(level, "spawnPointsController");
+            ((Commons)GameDriver.Field(level, "commons")).credits = 1050; // twice the 525 level 1 starts with
+            float curve = (float)GameDriver.Field(spawns, "curveValue");
+            Assert.Equal(curve + 1f, spawns.GetCurrentHealthScaler(), 3);
+            Assert.Equal(curve + 1f, spawns.GetCurrentHealthScaler(), 3);
+        }
+
         // Job 26: transports gathered under a spawn point ID past the number of spawn points are kept apart and flown.
         [Fact]
         public void TransportsUnderAnySpawnPointIdAreKeptApartAndFlown()
