@@ -34,9 +34,10 @@ class CameraControler {
 
     public void Update(ref GameTime gameTime) {
         gameTimeSeconds = (float)gameTime.ElapsedGameTime.TotalSeconds;
-        // This is the frame's milliseconds times 1.5, e.g. a 16 ms frame gives 24. Gamepad values
-        // are divided by it.
-        float opTime = gameTime.ElapsedGameTime.Milliseconds * 1.5f;
+        // This is the frame's milliseconds times 1.5, e.g. a 16 ms frame gives 24, taking at least
+        // 1 ms so a frame with no whole millisecond divides by no zero. Gamepad values are divided
+        // by it.
+        float opTime = MathHelper.Max(gameTime.ElapsedGameTime.Milliseconds, 1f) * 1.5f;
         // At the screen edge the mouse turns the camera 2 radians per second.
         float mouseRotSpeed = 2.0f * (float)gameTime.ElapsedGameTime.TotalSeconds;
 

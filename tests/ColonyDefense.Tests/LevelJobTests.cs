@@ -169,6 +169,19 @@ namespace ColonyDefense.Tests
             Assert.InRange(camera.Distance, 35610f, 35610f * 1.1f);
         }
 
+        // Job 21: a frame shorter than a whole millisecond, with the sticks at rest, leaves the camera where it was.
+        [Fact]
+        public void CameraStaysPutOnAFrameUnderAMillisecond()
+        {
+            GameDriver d = new GameDriver();
+            GameLevel level = ToPlayingLevel(d, null);
+            Camera camera = (Camera)GameDriver.Field(level, "camera");
+            Vector3 start = camera.Position;
+            GameTime frame = Frame(0.5);
+            ((CameraControler)GameDriver.Field(level, "cameraController")).Update(ref frame);
+            Assert.True(Vector3.Distance(start, camera.Position) < 1f);
+        }
+
         // Job 26: the spawn point wakes at 20 s, releases enemies scaled by curve × Difficulty; one reaching the base costs 1 population.
         [Fact]
         public void WavesReleaseEnemiesAndBaseHitCostsPopulation()
