@@ -230,9 +230,9 @@ namespace ColonyDefense
                 {
 
 
-                    // Uses the weapon's sphere, which sits at the flame's end after Fire, not at
-                    // the bullet.
-                    if (liveEnemies[i].collisionSphere.Intersects(this.collisionSphere))
+                    // Uses the weapon's sphere, which follows the flame, and only while the flame
+                    // is active.
+                    if (bullet.bulletActive && liveEnemies[i].collisionSphere.Intersects(this.collisionSphere))
                     {
                         // True when the enemy is already burning, so a burn is never stacked or
                         // refreshed on the same enemy.

@@ -193,11 +193,12 @@ namespace ColonyDefense
                 }
                 bulletCounter += 1;
             }
-            // Every enemy touching the sphere is slowed again each frame. Duration is 3 s plus 3 s
-            // times the StunDuration value, so level 2 (0.06) gives 3.18 s.
+            // While the field is active, every enemy touching the sphere is slowed again each
+            // frame. Duration is 3 s plus 3 s times the StunDuration value, so level 2 (0.06) gives
+            // 3.18 s.
             for (int i = 0; i < liveEnemies.Count; i++)
             {
-                if (liveEnemies[i].collisionSphere.Intersects(collisionSphere))
+                if (bullet.bulletActive && liveEnemies[i].collisionSphere.Intersects(collisionSphere))
                 {
                     liveEnemies[i].SetSpeedDot(StaticUtilities.GetTowerManager().towerResistanceObject.GetResistanceDamage(tower.towerType, tower.GetFireDamage()), 1, 3f + (3f * StaticUtilities.GetGame().Stats.talents.TalentDictionary[TalentType.StunDuration].GetValue()));
                 }

@@ -5,6 +5,7 @@ using ColonyDefense;
 using ColonyDefense.Audio;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -349,6 +350,55 @@ namespace ColonyDefense.Tests
             Assert.Equal(40, F<int>(ps, "activeParticles"));
             step(1.0);
             Assert.Equal(0, F<int>(ps, "activeParticles"));
+        }
+
+        /// <summary>A fresh tank of the level's type, standing at the given point and not yet in play.</summary>
+        private static Enemy TankAt(GameLevel level, Vector3 position)
+        {
+            Enemy template = F<SpawnPointsController>(level, "spawnPointsController").GetEnemyByType(EnemyType.NormalGround);
+            Enemy e = template.Clone();
+            e.SpeedDot = template.SpeedDot.Clone();
+            e.Position = position;
+            e.collisionSphere.Center = position;
+            return e;
+        }
+
+        private static GameTime Step(double seconds)
+        {
+            GameTime gt = new GameTime();
+            GameDriver.Advance(gt, TimeSpan.FromSeconds(seconds));
+            return gt;
+        }
+
+        [Fact]
+        public void FlameBurnsNothingBeforeItFires()
+        {
+            GameDriver d = new GameDriver();
+            GameLevel level = Play(d, 1);
+            Aim(level, Vector3.UnitX);
+            Build(d, Keys.F3);
+            Tower flame = F<TowerManager>(level, "towerManager").Towers[0];
+            Enemy tank = TankAt(level, flame.Position);
+            float health = tank.Health;
+            List<Enemy> near = new List<Enemy> { tank };
+            GameTime gt = Step(1.1);
+            flame.weapon.Update(ref gt, ref near);
+            Assert.Equal(health, tank.Health);
+        }
+
+        [Fact]
+        public void StasisSlowsNothingWithoutAField()
+        {
+            GameDriver d = new GameDriver();
+            GameLevel level = Play(d, 4);
+            Aim(level, Vector3.UnitX);
+            Build(d, Keys.F4);
+            Tower stasis = F<TowerManager>(level, "towerManager").Towers[0];
+            Enemy tank = TankAt(level, stasis.Position);
+            List<Enemy> near = new List<Enemy> { tank };
+            GameTime gt = Step(1 / 60.0);
+            stasis.weapon.Update(ref gt, ref near);
+            Assert.False(tank.SpeedDot.active);
         }
 
         [Fact]
