@@ -268,9 +268,9 @@ namespace ColonyDefense
             return isFiring;
         }
 
-        public FlameWeapon Clone()
+        public StasisWeapon Clone()
         {
-            return (FlameWeapon)this.MemberwiseClone();
+            return (StasisWeapon)this.MemberwiseClone();
         }
     }
 }

@@ -402,6 +402,17 @@ namespace ColonyDefense.Tests
         }
 
         [Fact]
+        public void StasisWeaponClonesAsAStasisWeapon()
+        {
+            GameDriver d = new GameDriver();
+            GameLevel level = Play(d, 1);
+            Tower t = F<Dictionary<int, Tower>>(F<TowerManager>(level, "towerManager"), "TowerType")[(int)TowerTypes.Stasis].Clone();
+            t.SetWeapon(t);
+            object copy = ((StasisWeapon)t.weapon).Clone();
+            Assert.IsType<StasisWeapon>(copy);
+        }
+
+        [Fact]
         public void BounceValuePingPongsBetweenItsEnds()
         {
             RF_BounceValue b = new RF_BounceValue();
