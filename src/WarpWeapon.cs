@@ -178,9 +178,12 @@ namespace ColonyDefense
 
         public WarpWeapon Clone()
         {
-            // This is a shallow copy. The clone shares bulletList, random, particleList,
+            // This is a shallow copy, but with bullets of its own, so a shot is taken up only by
+            // the weapon that fired it. The clone shares random, particleList,
             // shockWaveVelocities and tower with this weapon.
-            return (WarpWeapon)this.MemberwiseClone();
+            WarpWeapon clone = (WarpWeapon)this.MemberwiseClone();
+            clone.bulletList = bulletList.ConvertAll(b => new Bullet());
+            return clone;
         }
 
         /// <summary>

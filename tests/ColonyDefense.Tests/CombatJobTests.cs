@@ -413,6 +413,34 @@ namespace ColonyDefense.Tests
         }
 
         [Fact]
+        public void ClonedWarpWeaponHitsOnlyAroundTheTowerThatFired()
+        {
+            GameDriver d = new GameDriver();
+            GameLevel level = Play(d, 1);
+            Dictionary<int, Tower> templates = F<Dictionary<int, Tower>>(F<TowerManager>(level, "towerManager"), "TowerType");
+            Func<Vector3, Tower> warp = site =>
+            {
+                Tower t = templates[(int)TowerTypes.Warp].Clone();
+                t.Position = site;
+                t.aiSphere = new BoundingSphere(site, t.fireRadius);
+                return t;
+            };
+            Tower a = warp(Vector3.UnitX * 10000), b = warp(Vector3.UnitY * 10000);
+            WarpWeapon first = new WarpWeapon(a);
+            WarpWeapon second = first.Clone();
+            Enemy nearA = TankAt(level, a.Position), nearB = TankAt(level, b.Position);
+            float health = nearA.Health;
+            List<Enemy> enemies = new List<Enemy> { nearA, nearB };
+
+            second.Fire(nearB, b);
+            GameTime gt = Step(1 / 60.0);
+            first.Update(ref gt, ref enemies);
+            second.Update(ref gt, ref enemies);
+            Assert.Equal(health, nearA.Health);
+            Assert.True(nearB.Health < health);
+        }
+
+        [Fact]
         public void BounceValuePingPongsBetweenItsEnds()
         {
             RF_BounceValue b = new RF_BounceValue();
