@@ -320,8 +320,9 @@ namespace ColonyDefense
 
             Vector3 spawnPoint = new Vector3(x * radius, 0, z * radius + roll);
 
-            //rotate circle as up vector changes
-            Quaternion rotate = StaticUtilities.PointAtVector3(center, center + up, up);
+            //rotate circle as up vector changes: PointAtVector3 turns the circle's Y axis onto up and
+            //needs a facing across up, so it is aimed along (1, 1, 1)
+            Quaternion rotate = StaticUtilities.PointAtVector3(center, center + new Vector3(1, 1, 1), up);
             spawnPoint = Vector3.Transform(spawnPoint, rotate);
 
             // move center where it should be.

@@ -441,6 +441,16 @@ namespace ColonyDefense.Tests
         }
 
         [Fact]
+        public void RandomPointOnCircleLiesOnTheRingAroundUp()
+        {
+            new GameDriver().Tick();
+            Vector3 center = new Vector3(0, 0, 10000); // on an axis, where centre + up - centre is exactly up
+            Vector3 p = StaticUtilities.RandomPointOnCircle(650f, center, Vector3.UnitZ);
+            Assert.Equal(650f, Vector3.Distance(p, center), 1);
+            Assert.Equal(10000f, p.Z, 1);
+        }
+
+        [Fact]
         public void BounceValuePingPongsBetweenItsEnds()
         {
             RF_BounceValue b = new RF_BounceValue();
