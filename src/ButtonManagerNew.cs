@@ -502,8 +502,9 @@ namespace ColonyDefense
            }
 
            // F1–F10 map to the towers in column order: Laser, Bouncing Betty, Flame Thrower,
-           // Stasis, Artillery, Air, Warp, Range, Speed, Damage. Each shortcut checks only
-           // affordability before asking the tower manager to create the tower.
+           // Stasis, Artillery, Air, Warp, Range, Speed, Damage. Each shortcut checks affordability,
+           // and from F4 on that the level has unlocked the button, before asking the tower manager
+           // to create the tower.
            if (input.WasKeyPressed(Keys.F1))
            {
                // If the tower cannot be afforded, the frame ends here. Neither the message pane
@@ -556,7 +557,7 @@ namespace ColonyDefense
            }
            if (input.WasKeyPressed(Keys.F4))
            {
-               if (towerManager.CanAfford(TowerTypes.Stasis)==false)
+               if (towerManager.CanAfford(TowerTypes.Stasis)==false || !StasisTowerButton.GetVisible())
                {
                    return;
                }
@@ -571,7 +572,7 @@ namespace ColonyDefense
            }
            if (input.WasKeyPressed(Keys.F5))
            {
-               if (towerManager.CanAfford(TowerTypes.Artillery) == false)
+               if (towerManager.CanAfford(TowerTypes.Artillery) == false || !ArtilleryButton.GetVisible())
                {
                    return;
                }
@@ -585,7 +586,7 @@ namespace ColonyDefense
            }
            if (input.WasKeyPressed(Keys.F6))
            {
-               if (towerManager.CanAfford(TowerTypes.AirToAir) == false)
+               if (towerManager.CanAfford(TowerTypes.AirToAir) == false || !AirTowerButton.GetVisible())
                {
                    return;
                }
@@ -599,7 +600,7 @@ namespace ColonyDefense
            }
            if (input.WasKeyPressed(Keys.F7))
            {
-               if (towerManager.CanAfford(TowerTypes.Warp) == false)
+               if (towerManager.CanAfford(TowerTypes.Warp) == false || !WarpTowerButton.GetVisible())
                {
                    return;
                }
@@ -613,7 +614,7 @@ namespace ColonyDefense
            }
             if (input.WasKeyPressed(Keys.F8))
            {
-               if (towerManager.CanAfford(TowerTypes.Range) == false)
+               if (towerManager.CanAfford(TowerTypes.Range) == false || !RangeTowerButton.GetVisible())
                {
                    return;
                }
@@ -627,7 +628,7 @@ namespace ColonyDefense
            }
             if (input.WasKeyPressed(Keys.F9))
             {
-                if (towerManager.CanAfford(TowerTypes.Speed) == false)
+                if (towerManager.CanAfford(TowerTypes.Speed) == false || !SpeedTowerButton.GetVisible())
                 {
                     return;
                 }
@@ -641,7 +642,7 @@ namespace ColonyDefense
             }
             if (input.WasKeyPressed(Keys.F10))
             {
-                if (towerManager.CanAfford(TowerTypes.Damage) == false)
+                if (towerManager.CanAfford(TowerTypes.Damage) == false || !DamageTowerButton.GetVisible())
                 {
                     return;
                 }

@@ -371,6 +371,26 @@ namespace ColonyDefense.Tests
         }
 
         [Fact]
+        public void OlderTowerBarShortcutRefusesALockedTower()
+        {
+            GameDriver d = new GameDriver();
+            GameLevel level = Play(d, 1);
+            TowerManager tm = F<TowerManager>(level, "towerManager");
+            InputManager input = F<InputManager>(level, "input");
+            GraphicsDevice device = F<GraphicsDevice>(level, "graphicsDevice");
+            ContentManager content = F<ContentManager>(level, "content");
+            ButtonManagerNew bar = new ButtonManagerNew(ref input, ref device, ref content);
+            bar.SetMessages(F<MessagePane>(level, "messagePane"));
+            bar.SetTowerManager(ref tm);
+
+            Keyboard.SetState(new KeyboardState(Keys.F4)); // Stasis is locked on level 1, 150 of 525 credits
+            d.Tick();
+            GameTime gt = Step(1 / 60.0);
+            bar.Update(ref gt);
+            Assert.Equal(TowerManager.CurrentState.Normal, tm.state);
+        }
+
+        [Fact]
         public void FlameBurnsNothingBeforeItFires()
         {
             GameDriver d = new GameDriver();
