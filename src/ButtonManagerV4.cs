@@ -1359,6 +1359,7 @@ namespace ColonyDefense
                     messages.ClearMessage();
                     messages.AddMessage(TextDescriptions[11], MessagePane.MsgOptions.SelectCancel);
                     HandledInput = true;
+                    input.Update(_gameTime);
                     towerManager.CreateTower(TowerTypes.Range);
                 }
                 if (RangeTowerButton.buttonPressed == InputManager.ButtonType.B ||

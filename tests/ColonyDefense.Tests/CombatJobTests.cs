@@ -391,6 +391,21 @@ namespace ColonyDefense.Tests
         }
 
         [Fact]
+        public void ClickOnTheRangeTowerStartsBuildingWithoutPlacingIt()
+        {
+            GameDriver d = new GameDriver();
+            GameLevel level = Play(d, 12);
+            TowerManager tm = F<TowerManager>(level, "towerManager");
+            Aim(level, Vector3.UnitX);
+            Button range = F<ButtonManagerV4>(level, "buttonManager").RangeTowerButton;
+            Vector2 at = Vector2.Transform(range.GetButtonLocation() + new Vector2(10, 10), StaticUtilities.GetResolutionScale());
+
+            d.Click((int)at.X, (int)at.Y);
+            Assert.Empty(tm.Towers);
+            Assert.Equal(TowerManager.CurrentState.Building, tm.state);
+        }
+
+        [Fact]
         public void FlameBurnsNothingBeforeItFires()
         {
             GameDriver d = new GameDriver();
