@@ -1023,10 +1023,13 @@ namespace ColonyDefense
                 }
                 if (StasisTowerButton.buttonPressed == InputManager.ButtonType.D_Down)
                 {
-                    StasisTowerButton.SetFocus(false);
-                    StasisTowerButton.Down.SetFocus(true);
-                    messages.ClearMessage();
-                    messages.AddMessage(StasisTowerButton.Down.DescriptionText, MessagePane.MsgOptions.SelectCancel);
+                    if (StasisTowerButton.Down.GetEnabled())
+                    {
+                        StasisTowerButton.SetFocus(false);
+                        StasisTowerButton.Down.SetFocus(true);
+                        messages.ClearMessage();
+                        messages.AddMessage(StasisTowerButton.Down.DescriptionText, MessagePane.MsgOptions.SelectCancel);
+                    }
                     HandledInput = true;
                     return;
                 }

@@ -370,6 +370,15 @@ namespace ColonyDefense.Tests
             return gt;
         }
 
+        private static void DPad(GameDriver d, ButtonState up, ButtonState down)
+        {
+            GamePad.SetState(PlayerIndex.One, new GamePadState(new GamePadThumbSticks(), new GamePadTriggers(), new GamePadButtons(),
+                new GamePadDPad(up, down, ButtonState.Released, ButtonState.Released)));
+            d.Tick();
+            GameDriver.Release();
+            d.Tick();
+        }
+
         [Fact]
         public void OlderTowerBarShortcutRefusesALockedTower()
         {
@@ -403,6 +412,19 @@ namespace ColonyDefense.Tests
             d.Click((int)at.X, (int)at.Y);
             Assert.Empty(tm.Towers);
             Assert.Equal(TowerManager.CurrentState.Building, tm.state);
+        }
+
+        [Fact]
+        public void DpadDownFromStasisStaysWhileArtilleryIsLocked()
+        {
+            GameDriver d = new GameDriver();
+            GameLevel level = Play(d, 4);
+            ButtonManagerV4 hud = F<ButtonManagerV4>(level, "buttonManager");
+            for (int i = 0; i < 4; i++)
+                DPad(d, ButtonState.Released, ButtonState.Pressed);
+            Assert.True(hud.StasisTowerButton.GetFocus());
+            DPad(d, ButtonState.Pressed, ButtonState.Released);
+            Assert.True(hud.FireTowerButton.GetFocus());
         }
 
         [Fact]
