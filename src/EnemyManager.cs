@@ -398,7 +398,7 @@ namespace ColonyDefense
             ClearUnusedEnemies();
             foreach (Enemy enemy in enemiesToAdd)
             {
-                liveEnemies.Add(enemy);
+                AddEnemy(enemy);
             }
             enemiesToAdd.Clear();
         } //End Update
