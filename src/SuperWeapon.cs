@@ -105,7 +105,7 @@ namespace ColonyDefense
                 if (t.elapsedTime < 0.5f)
                 {
                     Vector3 d = Vector3.Normalize(t.target - t.startPosition);
-                    float ds = Vector3.Distance(t.startPosition * -1f, t.startPosition);
+                    float ds = Vector3.Distance(t.target, t.startPosition);
 
                     ds = ds * t.elapsedTime;
 
