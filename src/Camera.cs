@@ -131,7 +131,7 @@ public class Camera : ICamera {
         Quaternion rot = Quaternion.CreateFromAxisAngle(res, angle);
 
         m_position = Vector3.Transform(m_position - m_target, Matrix.CreateFromQuaternion(rot)) + m_target;
-        m_Qrotation = Quaternion.Normalize(Quaternion.CreateFromAxisAngle(axis, angle) * m_Qrotation);
+        m_Qrotation = Quaternion.Normalize(Quaternion.CreateFromAxisAngle(res, angle) * m_Qrotation);
 
         this.Update();
         
