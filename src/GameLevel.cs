@@ -293,7 +293,7 @@ namespace ColonyDefense
             // The camera starts 25000 units out, looking at the planet centre at the origin.
             camera.Position = new Vector3(0, 0, -25000);
             camera.Target = new Vector3(0, 0, 0);
-            camera.Orbit(Vector3.UnitX, 180f);
+            camera.Orbit(Vector3.UnitX, MathHelper.Pi);
             camera.Orbit(Vector3.UnitZ, MathHelper.ToRadians(180));
 
 
