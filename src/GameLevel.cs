@@ -161,6 +161,7 @@ namespace ColonyDefense
             this.transportManager.StopAllSounds();
             SoundInterface.StopSFX();
             content.Unload();
+            sb.Dispose();
         }
 
         #region StartingUp Methods

@@ -239,6 +239,8 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public SpriteBatch(GraphicsDevice graphicsDevice) { }
 
+        public void Dispose() { }
+
         public void Begin(SpriteBlendMode blendMode, SpriteSortMode sortMode, SaveStateMode stateMode, Matrix transformMatrix)
         {
             if (inBeginEndPair)
