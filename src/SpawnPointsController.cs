@@ -106,6 +106,7 @@ namespace ColonyDefense
 			{
 					ProcessSpawnPointXML(reader.ReadSubtree());
 			}
+			reader.Close();
 
             CreateEnemyTypes(levelID);
             CreateEnemies(levelID);
@@ -287,6 +288,7 @@ namespace ColonyDefense
             {
                 ProcessEnemyTypeXML(reader.ReadSubtree());
             }
+            reader.Close();
 
 
         }
@@ -342,6 +344,7 @@ namespace ColonyDefense
             { 
                 ProcessEnemiesXML(reader.ReadSubtree());
             }
+            reader.Close();
 
 
         }           

@@ -124,6 +124,7 @@ namespace ColonyDefense
             {
                 ProcessTowerXML(reader);
             }
+            reader.Close();
 
             // LoadModels runs after the XML has been read and before any drawing. DrawTowers
             // indexes TowerModels and TowerTextures by type and upgrade level, so each type needs
