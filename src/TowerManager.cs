@@ -663,6 +663,7 @@ namespace ColonyDefense
                     input.WasButtonPressed(1, InputManager.ButtonType.D_Right) ||
                     input.WasButtonPressed(1, InputManager.ButtonType.D_Up))
                 {
+                    lastSelectedTower = null;
                     SoundInterface.PlayGamePlaySFX(GamePlaySFX.SFX_HUD_TowerCancel, 0.0f, Vector3.Zero);
                     state = CurrentState.Normal;
                     reticle.currentState = Recticle.State.Normal;
