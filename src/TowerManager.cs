@@ -462,7 +462,11 @@ namespace ColonyDefense
                         isSelectedThisFrame = true;
                         upgradeCost = Towers[i].UpgradeCost;
 
-                        if (commons.credits >= Towers[i].UpgradeCost)
+                        if (Towers[i].currentUpgradeLevel >= 3)
+                        {
+                            reticle.color = Color.Orange;
+                        }
+                        else if (commons.credits >= Towers[i].UpgradeCost)
                         {
                             reticle.color = Color.Green;
                         }
