@@ -229,9 +229,9 @@ namespace ColonyDefense
             //Prompt for a device on Windows or if no device has been selected on the Xbox 360
             if (isActive)
             {
-                // Checked on every Update while no valid connected device is known, so losing the
-                // device brings the selector back.
-                if (!storageDeviceValid || storageDevice == null || !storageDevice.IsConnected)
+                // Checked on every Update while no valid connected device is known and the
+                // selector is not already showing, so losing the device brings the selector back.
+                if (!GuideInProgress && (!storageDeviceValid || storageDevice == null || !storageDevice.IsConnected))
                 {
                     storageDeviceValid = false;
                     GuideInProgress = true;

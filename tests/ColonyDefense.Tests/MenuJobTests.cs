@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml.Serialization;
 using ColonyDefense;
 using Microsoft.Xna.Framework;
@@ -29,6 +30,19 @@ namespace ColonyDefense.Tests
             Assert.Equal(0.4f, d.CategoryVolume("ColonyHit"));
             Assert.Equal(1920, d.Game.GraphicsDevice.Viewport.Width);
             Assert.True(d.Game.graphics.IsFullScreen);
+        }
+
+        // Job 1: while the storage selector is showing, Update does not ask for it again.
+        [Fact]
+        public void StorageSelectorIsNotAskedForAgainWhileShowing()
+        {
+            GameDriver d = new GameDriver();
+            d.WaitFor<LogoScreen>();
+            FileUtility f = d.Game.fileUtility;
+            typeof(FileUtility).GetField("GuideInProgress", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(f, true);
+            f.storageDeviceValid = false;
+            d.Tick();
+            Assert.False(f.storageDeviceValid);
         }
 
         // Job 2: the logo lets no one through before it has faded in, and waits for a player.
