@@ -320,10 +320,24 @@ namespace ColonyDefense
 
             if (input.IsMouseClick(InputManager.MouseButtonType.Left))
             {
+                Vector3 lineStart = new Vector3(input.MouseX, input.MouseY, 0);
+                // Depth 0 and 0.99 unproject to points on the near and far side of the scene;
+                // their difference gives the pick ray direction through the cursor.
+                Vector3 lineEnd = new Vector3(input.MouseX, input.MouseY, 0.99f);
+                Vector3 nearVector = graphics.Viewport.Unproject(lineStart, camera.Projection, camera.View, Matrix.CreateTranslation(0, 0, 0));
+                Vector3 farVector = graphics.Viewport.Unproject(lineEnd, camera.Projection, camera.View, Matrix.CreateTranslation(0, 0, 0));
+                Vector3 direction = farVector - nearVector;
+                direction.Normalize();
+                Ray ray = new Ray(nearVector, direction);
+                
+                float? distance = null;
+
                 // The first click arms isDoubleClick; a second click within doubleClickTargetTime
-                // (300 ms) on the already selected level starts it. The pick below still runs on
-                // the first click, so the second click acts on whatever the first one selected.
-                if (isDoubleClick && currentSelectedLevel != null)
+                // (300 ms) that lands on the already selected level starts it. Any other click
+                // arms it and goes on to the pick below.
+                if (currentSelectedLevel != null)
+                    ray.Intersects(ref currentSelectedLevel.boundingSphere, out distance);
+                if (isDoubleClick && distance != null)
                 {
                     if (doubleClickElapsedTime <= doubleClickTargetTime)
                     {
@@ -344,18 +358,6 @@ namespace ColonyDefense
 				{
                     isDoubleClick = true;
 				}
-
-                Vector3 lineStart = new Vector3(input.MouseX, input.MouseY, 0);
-                // Depth 0 and 0.99 unproject to points on the near and far side of the scene;
-                // their difference gives the pick ray direction through the cursor.
-                Vector3 lineEnd = new Vector3(input.MouseX, input.MouseY, 0.99f);
-                Vector3 nearVector = graphics.Viewport.Unproject(lineStart, camera.Projection, camera.View, Matrix.CreateTranslation(0, 0, 0));
-                Vector3 farVector = graphics.Viewport.Unproject(lineEnd, camera.Projection, camera.View, Matrix.CreateTranslation(0, 0, 0));
-                Vector3 direction = farVector - nearVector;
-                direction.Normalize();
-                Ray ray = new Ray(nearVector, direction);
-                
-                float? distance;
 
                 foreach (LevelDescriptor l in LevelList.Values)
                 {

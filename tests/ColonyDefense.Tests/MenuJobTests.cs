@@ -326,6 +326,26 @@ namespace ColonyDefense.Tests
             Assert.Equal(new[] { "a", "bFalse", "c" }, answers);
         }
 
+        // Job 8: two quick clicks on empty space are no double-click on the planet; two on the planet start it.
+        [Fact]
+        public void DoubleClickStartsOnlyTheClickedPlanet()
+        {
+            GameDriver d = new GameDriver();
+            d.ToMainMenu();
+            d.Press(Keys.Enter);
+            d.Press(Keys.Escape);
+            d.WaitFor<LevelSelectScreen>();
+            d.Seconds(0.6);
+            d.Click(5, 5);
+            d.Click(5, 5);
+            d.Tick(2);
+            Assert.Null(d.Screen<GameLevel>());
+            d.Seconds(0.5);
+            d.Click(640, 360);
+            d.Click(640, 360);
+            d.WaitFor<GameLevel>(0.1);
+        }
+
         private static void WritePrefs(GameDriver d, Preferences p)
         {
             Directory.CreateDirectory(d.SaveFolder);
