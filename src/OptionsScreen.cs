@@ -1194,12 +1194,16 @@ namespace ColonyDefense
 
 		/// <summary>
 		/// Shared B handler for the fullscreen toggle and the four fixed resolution buttons: hides
-		/// them all, re-enables the main column and gives focus to VideoButton.
+		/// them all and the resolution list box, re-enables the main column and gives focus to
+		/// VideoButton.
 		/// </summary>
 		private void VideoMode1_Handle_B(ButtonActionable btn)
 		{
 
 			SoundInterface.PlayMenuSFX(MenuSfx.SFX_Menu_ButtonCancel);
+			listBox.enabled = false;
+			listBox.visable = false;
+			DifficultyButton.SetEnabled(true);
 			VolumeButton.SetEnabled(true);
 			BackButton.SetEnabled(true);
 			ControllerButton.SetEnabled(true);

@@ -100,6 +100,19 @@ namespace ColonyDefense.Tests
         }
 
         [Fact]
+        public void BOnTheFullscreenToggleClosesTheVideoPanel()
+        {
+            GameDriver d = new GameDriver();
+            OptionsScreen o = OpenOptions(d, Keys.Down, Keys.Down, Keys.Down, Keys.Enter);
+            d.Click(840, 145);
+            d.Press(Keys.Escape);
+            Assert.False(((ResolutionListBox)GameDriver.Field(o, "listBox")).visable);
+            foreach (Keys k in new[] { Keys.Up, Keys.Up, Keys.Up, Keys.Enter, Keys.Enter })
+                d.Press(k);
+            Assert.Equal(0.5f, d.ReadPrefs().Difficulty);
+        }
+
+        [Fact]
         public void VolumeStepsApplyToTheSoundCategoriesAtOnce()
         {
             GameDriver d = new GameDriver();
