@@ -154,11 +154,12 @@ namespace ColonyDefense
             lines.AddRange(msg.Split('\n'));
             textRectangle = ProcessLines(spriteFont, textRectangle, wordWrap, lines);
             // Centres the dialog on the screen. Its size is the measured text plus the border
-            // thicknesses on each side.
+            // thicknesses on each side; its height also holds the picture, the 20-pixel gap below
+            // it and the button row.
             var boundingBox = new Rectangle(ScreenWidth / 2 - (textRectangle.Width + dialogManager.Left.Width + dialogManager.Right.Width) / 2,
-                                        ScreenHeight / 2 - (textRectangle.Height + dialogManager.Top.Height + dialogManager.Bottom.Height) / 2,
+                                        ScreenHeight / 2 - (textRectangle.Height + imageTexture.Height + 20 + dialogManager.Ok.Height + dialogManager.Top.Height + dialogManager.Bottom.Height) / 2,
                                         textRectangle.Width + dialogManager.Left.Width + dialogManager.Right.Width,
-                                        textRectangle.Height + dialogManager.Top.Height + dialogManager.Bottom.Height);
+                                        textRectangle.Height + imageTexture.Height + 20 + dialogManager.Ok.Height + dialogManager.Top.Height + dialogManager.Bottom.Height);
             SetSize(boundingBox);
             // The text box is moved to the dialog's corner after SetSize has fixed that corner.
             textRectangle.X = LocationRectangle.X;

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Xml.Serialization;
 using ColonyDefense;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -105,6 +106,21 @@ namespace ColonyDefense.Tests
             ClickDialog(d, "okLocation");
             ClickDialog(d, "cancelLocation");
             Assert.Equal(new[] { "0:True", "1:False", "2:True", "3:False", "4:True", "5:False" }, answers);
+        }
+
+        // Job 4 (rank dialog after a win): the frame holds picture, text and OK, so the text ends above the button.
+        [Fact]
+        public void ImageDialogTextEndsAboveItsButton()
+        {
+            GameDriver d = new GameDriver();
+            d.ToMainMenu();
+            Texture2D rank = d.Screens.content.Load<Texture2D>("UI/Rank-1");
+            d.Screens.dialogManager.AddDialog(d.Game.TextDescriptions[99], 400, 200, Dialogs.ButtonStyle.Ok, null, rank);
+            object dialog = ((Queue<IDialog>)GameDriver.Field(d.Screens.dialogManager, "dialogs")).Peek();
+            Rectangle frame = (Rectangle)GameDriver.Field(dialog, "LocationRectangle");
+            int lines = ((List<string>)GameDriver.Field(dialog, "lines")).Count;
+            int textBottom = frame.Y + 10 + rank.Height + 20 + lines * ((SpriteFont)GameDriver.Field(dialog, "spriteFont")).LineSpacing;
+            Assert.True(textBottom <= ((Rectangle)GameDriver.Field(dialog, "okLocation")).Y);
         }
 
         // Job 5: over an existing save, Cancel keeps it; OK resets stats and file; tutorial Cancel goes to the map.
