@@ -237,6 +237,7 @@ namespace ColonyDefense
         {
             messages.Clear();
             PaneLocation = PaneHiddenDisplayLocation;
+            DesiredPaneLocation = PaneHiddenDisplayLocation;
         }
     }
 }

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Xml.Serialization;
 using ColonyDefense;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -121,6 +122,24 @@ namespace ColonyDefense.Tests
             int lines = ((List<string>)GameDriver.Field(dialog, "lines")).Count;
             int textBottom = frame.Y + 10 + rank.Height + 20 + lines * ((SpriteFont)GameDriver.Field(dialog, "spriteFont")).LineSpacing;
             Assert.True(textBottom <= ((Rectangle)GameDriver.Field(dialog, "okLocation")).Y);
+        }
+
+        // Message pane: Zap clears and hides the pane, and the next Update keeps it hidden.
+        [Fact]
+        public void ZappedMessagePaneStaysHidden()
+        {
+            GameDriver d = new GameDriver();
+            d.WaitFor<LogoScreen>();
+            GraphicsDevice g = d.Game.GraphicsDevice;
+            ContentManager c = d.Screens.content;
+            MessagePane pane = new MessagePane(ref g, ref c);
+            GameTime t = new GameTime();
+            pane.AddMessage("a", MessagePane.MsgOptions.Select);
+            GameDriver.Advance(t, TimeSpan.FromMilliseconds(200));
+            pane.Update(ref t);
+            pane.Zap();
+            pane.Update(ref t);
+            Assert.Equal(new Vector2(314, 700), (Vector2)GameDriver.Field(pane, "PaneLocation"));
         }
 
         // Job 5: over an existing save, Cancel keeps it; OK resets stats and file; tutorial Cancel goes to the map.
