@@ -49,7 +49,7 @@ namespace ColonyDefense
 
         public LogoScreen(ref ContentManager _content, ref GraphicsDevice _graphicsDevice, ref ScreenManager _screenManager, ref InputManager _input, string nothing)
         {
-            myType = ScreenType.Tutorial;
+            myType = ScreenType.Logo;
             graphics = _graphicsDevice;
 
 

@@ -66,6 +66,19 @@ namespace ColonyDefense.Tests
             Assert.Null(d.Screen<LogoScreen>());
         }
 
+        // Job 2: a logo screen opened by a switch leaves for the main menu as the first one does.
+        [Fact]
+        public void SwitchedToLogoLeavesForMainMenu()
+        {
+            GameDriver d = new GameDriver();
+            d.ToMainMenu();
+            d.Screens.SwitchScreen(ScreenType.MainMenu, ScreenType.Logo, "");
+            d.WaitFor<LogoScreen>();
+            Assert.Null(d.Screen<MainMenuScreen>());
+            d.WaitFor<MainMenuScreen>(5);
+            Assert.Null(d.Screen<LogoScreen>());
+        }
+
         // Job 3: arrows, D-pad, stick and hover move one highlight; nothing lies above the top button.
         [Fact]
         public void MenuFocusMovesByKeysPadStickAndHover()
