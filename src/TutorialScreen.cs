@@ -45,6 +45,7 @@ namespace ColonyDefense
             sb = new SpriteBatch(graphics);
             // Tutorial pages sit at this offset; Update moves the two control pages to the origin.
             pageLocation = new Vector2(90, 62);
+            currentPage = 0;
 
             backGround = content.Load<Texture2D>("UI/CD_SpaceBackDrop");
             MovementPage = content.Load<Texture2D>(StaticUtilities.GetLocalizedName("Tutorial/Movement"));

@@ -52,6 +52,21 @@ namespace ColonyDefense.Tests
         }
 
         [Fact]
+        public void TutorialLoadedAgainStartsOnTheFirstPage()
+        {
+            GameDriver d = new GameDriver();
+            OpenHelp(d);
+            d.Press(Keys.Enter);
+            TutorialScreen t = d.WaitFor<TutorialScreen>();
+            for (int i = 0; i < 6; i++)
+                d.Pad(Buttons.A);
+            t.Unload();
+            t.Load();
+            d.Pad(Buttons.A);
+            Assert.Equal(1, (int)GameDriver.Field(t, "currentPage"));
+        }
+
+        [Fact]
         public void ControlsShowPadPageThenKeyboardPageThenHelp()
         {
             GameDriver d = new GameDriver();
