@@ -409,10 +409,12 @@ namespace ColonyDefense
                     }
                     else
                     {
-                        // A single word wider than the limit cannot be split, so it is kept whole.
-                        // Its width is left out of ret.Width, so it may spill past the box.
+                        // A single word wider than the limit cannot be split, so it is kept whole
+                        // and the box widens to hold it.
                         hasNext = false;
                         size = fnt.MeasureString(lines[i]);
+                        if (size.X > ret.Width)
+                            ret.Width = (int)size.X;
                         ret.Height += fnt.LineSpacing;
                         i++;
                     }

@@ -427,10 +427,11 @@ namespace ColonyDefense
                     else
                     {
                         // A line with no space cannot be broken. It is kept whole and counted for
-                        // height.
+                        // width and height.
                         inserted = false;
 
                         size = fnt.MeasureString(lines[i]);
+                        if (size.X > rr.Width) { rr.Width = (int)size.X; }
                         rr.Height += fnt.LineSpacing;
                         i++;
                     }
