@@ -234,9 +234,8 @@ namespace ColonyDefense
 
         private void CreateErrorLog(string message)
         {
-            // OpenOrCreate does not truncate. The message is written from the start of an existing
-            // file, and any longer old text stays after it.
-            Stream st = File.Open("error.log", System.IO.FileMode.OpenOrCreate);
+            // Create truncates an existing file, so only the new message is left in it.
+            Stream st = File.Open("error.log", System.IO.FileMode.Create);
             StreamWriter sw = new StreamWriter(st);
             sw.WriteLine(message);
             sw.Flush();
