@@ -159,7 +159,7 @@ namespace ColonyDefense
             {
                 try
                 {
-                    StorageContainer c = storageDevice.OpenContainer(AppName);
+                    using StorageContainer c = storageDevice.OpenContainer(AppName);
 
                     string p = System.IO.Path.Combine(c.Path, "prefs.dat");
 
@@ -281,7 +281,7 @@ namespace ColonyDefense
         {
             try
             {
-                StorageContainer c = storageDevice.OpenContainer(AppName);
+                using StorageContainer c = storageDevice.OpenContainer(AppName);
 
                 string p = System.IO.Path.Combine(c.Path, saveName);
 
