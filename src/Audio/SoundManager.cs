@@ -1130,8 +1130,8 @@ namespace ColonyDefense.Audio
         }
        
         /// <summary>
-        /// Beyond music, this also stops and forgets every positional loop; since they leave the
-        /// lists, Update never disposes these cues.
+        /// Beyond music, this also stops, disposes and forgets every positional loop, since once
+        /// they leave the lists Update no longer disposes them.
         /// </summary>
         public void StopMusic()
         {
@@ -1141,19 +1141,21 @@ namespace ColonyDefense.Audio
                 try
                 {
                     burn.cue.Stop(AudioStopOptions.AsAuthored);
+                    burn.cue.Dispose();
                 }
                 catch
                 {  
                 }
             }
-            // Clearing straight after Stop means Update no longer sees these cues while they
-            // finish playing.
+            // Clearing straight after Stop means Update no longer sees these cues, so they are
+            // disposed above.
             flameBurns.Clear();
             foreach (StasisSound stasis in stasisSounds)
             {
                 try
                 {
                     stasis.cue.Stop(AudioStopOptions.AsAuthored);
+                    stasis.cue.Dispose();
                 }
                 catch
                 {
