@@ -121,6 +121,7 @@ namespace ColonyDefense
         public override void Unload()
         {
             content.Unload();
+            sb.Dispose();
 
         }   //End of Unload
 

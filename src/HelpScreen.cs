@@ -180,6 +180,7 @@ namespace ColonyDefense
         public override void Unload()
         {
             content.Unload();
+            sb.Dispose();
         }
 
         /// <summary>

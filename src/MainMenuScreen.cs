@@ -196,6 +196,7 @@ namespace ColonyDefense
         public override void Unload()
         {
             content.Unload();
+            sb.Dispose();
         }
 
         /// <summary>

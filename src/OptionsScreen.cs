@@ -523,6 +523,7 @@ namespace ColonyDefense
 		public override void Unload()
 		{
 			content.Unload();
+			sb.Dispose();
 		}
 
 		private void SavePreferences()

@@ -870,6 +870,7 @@ namespace ColonyDefense
         {
             // Frees all assets loaded through this screen's own ContentManager in Load.
             content.Unload();
+            sb.Dispose();
         }
 
         public void CallBack(IActionEvent e)

@@ -233,7 +233,7 @@ namespace Microsoft.Xna.Framework.Graphics
     public enum SpriteEffects { None = 0, FlipHorizontally = 1, FlipVertically = 2 }
 
     // Draws nothing, but checks Begin/End pairing as XNA does.
-    public class SpriteBatch
+    public class SpriteBatch : IDisposable
     {
         private bool inBeginEndPair;
 
@@ -274,5 +274,7 @@ namespace Microsoft.Xna.Framework.Graphics
             Vector2 origin, Vector2 scale, SpriteEffects effects, float layerDepth) { CheckBegun(); }
 
         public void DrawString(SpriteFont spriteFont, string text, Vector2 position, Color color) { CheckBegun(); }
+
+        public void Dispose() { }
     }
 }
