@@ -45,6 +45,7 @@ namespace ColonyDefense
             sb = new SpriteBatch(graphics);
             // Tutorial pages sit at this offset; Update moves the two control pages to the origin.
             pageLocation = new Vector2(90, 62);
+            currentPage = 0;
 
             backGround = content.Load<Texture2D>("UI/CD_SpaceBackDrop");
             MovementPage = content.Load<Texture2D>(StaticUtilities.GetLocalizedName("Tutorial/Movement"));
@@ -112,6 +113,7 @@ namespace ColonyDefense
         public override void Unload()
         {
             content.Unload();
+            sb.Dispose();
         }
 
         public override void Update(ref GameTime gametime)

@@ -52,6 +52,21 @@ namespace ColonyDefense.Tests
         }
 
         [Fact]
+        public void TutorialLoadedAgainStartsOnTheFirstPage()
+        {
+            GameDriver d = new GameDriver();
+            OpenHelp(d);
+            d.Press(Keys.Enter);
+            TutorialScreen t = d.WaitFor<TutorialScreen>();
+            for (int i = 0; i < 6; i++)
+                d.Pad(Buttons.A);
+            t.Unload();
+            t.Load();
+            d.Pad(Buttons.A);
+            Assert.Equal(1, (int)GameDriver.Field(t, "currentPage"));
+        }
+
+        [Fact]
         public void ControlsShowPadPageThenKeyboardPageThenHelp()
         {
             GameDriver d = new GameDriver();
@@ -96,6 +111,19 @@ namespace ColonyDefense.Tests
         {
             GameDriver d = new GameDriver();
             OpenOptions(d, Keys.Down, Keys.Down, Keys.Down, Keys.Enter, Keys.Escape, Keys.Up, Keys.Up, Keys.Up, Keys.Up, Keys.Enter, Keys.Enter);
+            Assert.Equal(0.5f, d.ReadPrefs().Difficulty);
+        }
+
+        [Fact]
+        public void BOnTheFullscreenToggleClosesTheVideoPanel()
+        {
+            GameDriver d = new GameDriver();
+            OptionsScreen o = OpenOptions(d, Keys.Down, Keys.Down, Keys.Down, Keys.Enter);
+            d.Click(840, 145);
+            d.Press(Keys.Escape);
+            Assert.False(((ResolutionListBox)GameDriver.Field(o, "listBox")).visable);
+            foreach (Keys k in new[] { Keys.Up, Keys.Up, Keys.Up, Keys.Enter, Keys.Enter })
+                d.Press(k);
             Assert.Equal(0.5f, d.ReadPrefs().Difficulty);
         }
 

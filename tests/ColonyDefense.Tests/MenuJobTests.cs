@@ -2,9 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml.Serialization;
 using ColonyDefense;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -31,6 +34,19 @@ namespace ColonyDefense.Tests
             Assert.True(d.Game.graphics.IsFullScreen);
         }
 
+        // Job 1: while the storage selector is showing, Update does not ask for it again.
+        [Fact]
+        public void StorageSelectorIsNotAskedForAgainWhileShowing()
+        {
+            GameDriver d = new GameDriver();
+            d.WaitFor<LogoScreen>();
+            FileUtility f = d.Game.fileUtility;
+            typeof(FileUtility).GetField("GuideInProgress", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(f, true);
+            f.storageDeviceValid = false;
+            d.Tick();
+            Assert.False(f.storageDeviceValid);
+        }
+
         // Job 2: the logo lets no one through before it has faded in, and waits for a player.
         [Fact]
         public void LogoWaitsForPlayerThenOpensMainMenu()
@@ -47,6 +63,19 @@ namespace ColonyDefense.Tests
             Assert.NotNull(d.Screen<LogoScreen>());
             d.Press(Keys.Space);
             d.WaitFor<MainMenuScreen>(1.5);
+            Assert.Null(d.Screen<LogoScreen>());
+        }
+
+        // Job 2: a logo screen opened by a switch leaves for the main menu as the first one does.
+        [Fact]
+        public void SwitchedToLogoLeavesForMainMenu()
+        {
+            GameDriver d = new GameDriver();
+            d.ToMainMenu();
+            d.Screens.SwitchScreen(ScreenType.MainMenu, ScreenType.Logo, "");
+            d.WaitFor<LogoScreen>();
+            Assert.Null(d.Screen<MainMenuScreen>());
+            d.WaitFor<MainMenuScreen>(5);
             Assert.Null(d.Screen<LogoScreen>());
         }
 
@@ -91,6 +120,39 @@ namespace ColonyDefense.Tests
             ClickDialog(d, "okLocation");
             ClickDialog(d, "cancelLocation");
             Assert.Equal(new[] { "0:True", "1:False", "2:True", "3:False", "4:True", "5:False" }, answers);
+        }
+
+        // Job 4 (rank dialog after a win): the frame holds picture, text and OK, so the text ends above the button.
+        [Fact]
+        public void ImageDialogTextEndsAboveItsButton()
+        {
+            GameDriver d = new GameDriver();
+            d.ToMainMenu();
+            Texture2D rank = d.Screens.content.Load<Texture2D>("UI/Rank-1");
+            d.Screens.dialogManager.AddDialog(d.Game.TextDescriptions[99], 400, 200, Dialogs.ButtonStyle.Ok, null, rank);
+            object dialog = ((Queue<IDialog>)GameDriver.Field(d.Screens.dialogManager, "dialogs")).Peek();
+            Rectangle frame = (Rectangle)GameDriver.Field(dialog, "LocationRectangle");
+            int lines = ((List<string>)GameDriver.Field(dialog, "lines")).Count;
+            int textBottom = frame.Y + 10 + rank.Height + 20 + lines * ((SpriteFont)GameDriver.Field(dialog, "spriteFont")).LineSpacing;
+            Assert.True(textBottom <= ((Rectangle)GameDriver.Field(dialog, "okLocation")).Y);
+        }
+
+        // Message pane: Zap clears and hides the pane, and the next Update keeps it hidden.
+        [Fact]
+        public void ZappedMessagePaneStaysHidden()
+        {
+            GameDriver d = new GameDriver();
+            d.WaitFor<LogoScreen>();
+            GraphicsDevice g = d.Game.GraphicsDevice;
+            ContentManager c = d.Screens.content;
+            MessagePane pane = new MessagePane(ref g, ref c);
+            GameTime t = new GameTime();
+            pane.AddMessage("a", MessagePane.MsgOptions.Select);
+            GameDriver.Advance(t, TimeSpan.FromMilliseconds(200));
+            pane.Update(ref t);
+            pane.Zap();
+            pane.Update(ref t);
+            Assert.Equal(new Vector2(314, 700), (Vector2)GameDriver.Field(pane, "PaneLocation"));
         }
 
         // Job 5: over an existing save, Cancel keeps it; OK resets stats and file; tutorial Cancel goes to the map.
@@ -310,6 +372,26 @@ namespace ColonyDefense.Tests
             d.Press(Keys.Escape);
             d.Press(Keys.Enter);
             Assert.Equal(new[] { "a", "bFalse", "c" }, answers);
+        }
+
+        // Job 8: two quick clicks on empty space are no double-click on the planet; two on the planet start it.
+        [Fact]
+        public void DoubleClickStartsOnlyTheClickedPlanet()
+        {
+            GameDriver d = new GameDriver();
+            d.ToMainMenu();
+            d.Press(Keys.Enter);
+            d.Press(Keys.Escape);
+            d.WaitFor<LevelSelectScreen>();
+            d.Seconds(0.6);
+            d.Click(5, 5);
+            d.Click(5, 5);
+            d.Tick(2);
+            Assert.Null(d.Screen<GameLevel>());
+            d.Seconds(0.5);
+            d.Click(640, 360);
+            d.Click(640, 360);
+            d.WaitFor<GameLevel>(0.1);
         }
 
         private static void WritePrefs(GameDriver d, Preferences p)
