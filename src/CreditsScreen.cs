@@ -48,6 +48,7 @@ namespace ColonyDefense
         public override void Unload()
         {
             content.Unload();
+            sb.Dispose();
         }
 
         public override void Update(ref GameTime gametime)

@@ -79,6 +79,7 @@ namespace ColonyDefense
         public override void Unload()
         {
             content.Unload();
+            sb.Dispose();
         }
 
         //*************************************************************//
