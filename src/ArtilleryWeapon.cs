@@ -249,9 +249,11 @@ namespace ColonyDefense
 
         public ArtilleryWeapon Clone()
         {
-            // This is a shallow copy. The clone shares bulletList, random and tower with this
-            // weapon.
-            return (ArtilleryWeapon)this.MemberwiseClone();
+            // This is a shallow copy, but with bullets of its own, so a shell is moved and spent
+            // only by the weapon that fired it. The clone shares random and tower with this weapon.
+            ArtilleryWeapon clone = (ArtilleryWeapon)this.MemberwiseClone();
+            clone.bulletList = bulletList.ConvertAll(b => new Bullet());
+            return clone;
         }
     }
 }

@@ -253,9 +253,12 @@ namespace ColonyDefense
 
         public BouncingBettyWeapon Clone()
         {
-            // MemberwiseClone is shallow: the clone shares bulletList, the bullets and the tower
-            // with the original.
-            return (BouncingBettyWeapon)this.MemberwiseClone();
+            // MemberwiseClone is shallow: the clone shares the tower with the original, but gets
+            // bullets of its own, each with its own enemyList, so a shot is moved only by the
+            // weapon that fired it.
+            BouncingBettyWeapon clone = (BouncingBettyWeapon)this.MemberwiseClone();
+            clone.bulletList = bulletList.ConvertAll(b => new Bullet { enemyList = new List<int>() });
+            return clone;
         }
     }
 }

@@ -404,12 +404,14 @@ namespace ColonyDefense
             return isFiring;
         }
         /// <summary>
-        /// Shallow copy: the clone shares bulletList, Dots and random with the original, so both
-        /// will move and burn with the same objects.
+        /// Shallow copy: the clone shares Dots and random with the original, but gets a bullet of
+        /// its own, so a flame is moved only by the weapon that fired it.
         /// </summary>
         public FlameWeapon Clone()
         {
-            return (FlameWeapon)this.MemberwiseClone();
+            FlameWeapon clone = (FlameWeapon)this.MemberwiseClone();
+            clone.bulletList = bulletList.ConvertAll(b => new Bullet());
+            return clone;
         }
 
        

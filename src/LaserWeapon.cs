@@ -218,9 +218,11 @@ namespace ColonyDefense
  
         public LaserWeapon Clone()
         {
-            // This is a shallow copy, so the clone shares bulletList and the tower with this
-            // weapon.
-            return (LaserWeapon) this.MemberwiseClone();
+            // This is a shallow copy, so the clone shares the tower with this weapon, but it gets
+            // bullets of its own, so a shot is moved only by the weapon that fired it.
+            LaserWeapon clone = (LaserWeapon) this.MemberwiseClone();
+            clone.bulletList = bulletList.ConvertAll(b => new Bullet());
+            return clone;
         }
  
         #endregion

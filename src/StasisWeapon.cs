@@ -270,7 +270,9 @@ namespace ColonyDefense
 
         public StasisWeapon Clone()
         {
-            return (StasisWeapon)this.MemberwiseClone();
+            StasisWeapon clone = (StasisWeapon)this.MemberwiseClone();
+            clone.bulletList = bulletList.ConvertAll(b => new Bullet());
+            return clone;
         }
     }
 }
