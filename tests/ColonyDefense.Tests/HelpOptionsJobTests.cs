@@ -46,24 +46,13 @@ namespace ColonyDefense.Tests
                 d.Pad(Buttons.A);
             Assert.Equal(6, (int)GameDriver.Field(t, "currentPage"));
             Assert.False(((ButtonActionable)GameDriver.Field(t, "ButtonNext")).GetVisible());
-            d.Pad(Buttons.B);
-            d.WaitFor<LevelSelectScreen>();
-            Assert.Null(d.Screen<TutorialScreen>());
-        }
-
-        [Fact]
-        public void TutorialLoadedAgainStartsOnTheFirstPage()
-        {
-            GameDriver d = new GameDriver();
-            OpenHelp(d);
-            d.Press(Keys.Enter);
-            TutorialScreen t = d.WaitFor<TutorialScreen>();
-            for (int i = 0; i < 6; i++)
-                d.Pad(Buttons.A);
-            t.Unload();
+            t.Unload(); // loaded again, it opens on the first page
             t.Load();
             d.Pad(Buttons.A);
             Assert.Equal(1, (int)GameDriver.Field(t, "currentPage"));
+            d.Pad(Buttons.B);
+            d.WaitFor<LevelSelectScreen>();
+            Assert.Null(d.Screen<TutorialScreen>());
         }
 
         [Fact]
