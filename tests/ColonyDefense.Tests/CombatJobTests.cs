@@ -363,22 +363,6 @@ namespace ColonyDefense.Tests
             return e;
         }
 
-        private static GameTime Step(double seconds)
-        {
-            GameTime gt = new GameTime();
-            GameDriver.Advance(gt, TimeSpan.FromSeconds(seconds));
-            return gt;
-        }
-
-        private static void DPad(GameDriver d, ButtonState up, ButtonState down)
-        {
-            GamePad.SetState(PlayerIndex.One, new GamePadState(new GamePadThumbSticks(), new GamePadTriggers(), new GamePadButtons(),
-                new GamePadDPad(up, down, ButtonState.Released, ButtonState.Released)));
-            d.Tick();
-            GameDriver.Release();
-            d.Tick();
-        }
-
         [Fact]
         public void OlderTowerBarShortcutRefusesALockedTower()
         {
@@ -394,7 +378,7 @@ namespace ColonyDefense.Tests
 
             Keyboard.SetState(new KeyboardState(Keys.F4)); // Stasis is locked on level 1, 150 of 525 credits
             d.Tick();
-            GameTime gt = Step(1 / 60.0);
+            GameTime gt = GameDriver.Frame(1000 / 60.0);
             bar.Update(ref gt);
             Assert.Equal(TowerManager.CurrentState.Normal, tm.state);
         }
@@ -421,9 +405,9 @@ namespace ColonyDefense.Tests
             GameLevel level = Play(d, 4);
             ButtonManagerV4 hud = F<ButtonManagerV4>(level, "buttonManager");
             for (int i = 0; i < 4; i++)
-                DPad(d, ButtonState.Released, ButtonState.Pressed);
+                d.PadFrame(new GamePadDPad(ButtonState.Released, ButtonState.Pressed, ButtonState.Released, ButtonState.Released), Vector2.Zero);
             Assert.True(hud.StasisTowerButton.GetFocus());
-            DPad(d, ButtonState.Pressed, ButtonState.Released);
+            d.PadFrame(new GamePadDPad(ButtonState.Pressed, ButtonState.Released, ButtonState.Released, ButtonState.Released), Vector2.Zero);
             Assert.True(hud.FireTowerButton.GetFocus());
         }
 
@@ -438,7 +422,7 @@ namespace ColonyDefense.Tests
             Enemy tank = TankAt(level, flame.Position);
             float health = tank.Health;
             List<Enemy> near = new List<Enemy> { tank };
-            GameTime gt = Step(1.1);
+            GameTime gt = GameDriver.Frame(1100);
             flame.weapon.Update(ref gt, ref near);
             Assert.Equal(health, tank.Health);
         }
@@ -453,7 +437,7 @@ namespace ColonyDefense.Tests
             Tower stasis = F<TowerManager>(level, "towerManager").Towers[0];
             Enemy tank = TankAt(level, stasis.Position);
             List<Enemy> near = new List<Enemy> { tank };
-            GameTime gt = Step(1 / 60.0);
+            GameTime gt = GameDriver.Frame(1000 / 60.0);
             stasis.weapon.Update(ref gt, ref near);
             Assert.False(tank.SpeedDot.active);
         }
@@ -490,7 +474,7 @@ namespace ColonyDefense.Tests
             List<Enemy> enemies = new List<Enemy> { nearA, nearB };
 
             second.Fire(nearB, b);
-            GameTime gt = Step(1 / 60.0);
+            GameTime gt = GameDriver.Frame(1000 / 60.0);
             first.Update(ref gt, ref enemies);
             second.Update(ref gt, ref enemies);
             Assert.Equal(health, nearA.Health);

@@ -71,6 +71,14 @@ namespace ColonyDefense.Tests
             typeof(GameTime).GetMethod("Advance", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(gameTime, new object[] { step });
         }
 
+        /// <summary>A test-made GameTime whose last step took the given milliseconds.</summary>
+        public static GameTime Frame(double ms)
+        {
+            GameTime t = new GameTime();
+            Advance(t, TimeSpan.FromMilliseconds(ms));
+            return t;
+        }
+
         public ScreenManager Screens
         {
             get { return (ScreenManager)Field(Game, "screenManager"); }
@@ -132,6 +140,15 @@ namespace ColonyDefense.Tests
         public void Pad(Buttons buttons)
         {
             GamePad.SetState(PlayerIndex.One, new GamePadState(new GamePadThumbSticks(), new GamePadTriggers(), new GamePadButtons(buttons), new GamePadDPad()));
+            Tick();
+            Release();
+            Tick();
+        }
+
+        /// <summary>Holds the D-pad and left stick for one frame, then lets go for one frame.</summary>
+        public void PadFrame(GamePadDPad dpad, Vector2 stick)
+        {
+            GamePad.SetState(PlayerIndex.One, new GamePadState(new GamePadThumbSticks(stick, Vector2.Zero), new GamePadTriggers(), new GamePadButtons(), dpad));
             Tick();
             Release();
             Tick();

@@ -177,7 +177,7 @@ namespace ColonyDefense.Tests
             GameLevel level = ToPlayingLevel(d, null);
             Camera camera = (Camera)GameDriver.Field(level, "camera");
             Vector3 start = camera.Position;
-            GameTime frame = Frame(0.5);
+            GameTime frame = GameDriver.Frame(0.5);
             ((CameraControler)GameDriver.Field(level, "cameraController")).Update(ref frame);
             Assert.True(Vector3.Distance(start, camera.Position) < 1f);
         }
@@ -291,7 +291,7 @@ namespace ColonyDefense.Tests
             Counter listener = new Counter();
             RF_Timer timer = new RF_Timer();
             timer.init(0, 100, 100, listener);
-            GameTime frame = Frame(60);
+            GameTime frame = GameDriver.Frame(60);
             timer.Update(ref frame);
             Assert.Equal(0, listener.Calls);
             timer.Update(ref frame);
@@ -349,13 +349,6 @@ namespace ColonyDefense.Tests
         {
             public int Calls;
             public void CallBack(IActionEvent e) { Calls++; }
-        }
-
-        private static GameTime Frame(double ms)
-        {
-            GameTime t = new GameTime();
-            GameDriver.Advance(t, TimeSpan.FromMilliseconds(ms));
-            return t;
         }
 
         /// <summary>Main menu → New Game (no save) → Cancel the tutorial offer → level select, after the opening flight.</summary>

@@ -89,9 +89,9 @@ namespace ColonyDefense.Tests
             Assert.Equal(0, Focused(menu));
             d.Press(Keys.Down);
             Assert.Equal(1, Focused(menu));
-            PadFrame(d, new GamePadDPad(ButtonState.Released, ButtonState.Pressed, ButtonState.Released, ButtonState.Released), Vector2.Zero);
+            d.PadFrame(new GamePadDPad(ButtonState.Released, ButtonState.Pressed, ButtonState.Released, ButtonState.Released), Vector2.Zero);
             Assert.Equal(2, Focused(menu));
-            PadFrame(d, new GamePadDPad(), new Vector2(0, -1));
+            d.PadFrame(new GamePadDPad(), new Vector2(0, -1));
             Assert.Equal(3, Focused(menu));
             d.Press(Keys.Up);
             Assert.Equal(2, Focused(menu));
@@ -146,9 +146,8 @@ namespace ColonyDefense.Tests
             GraphicsDevice g = d.Game.GraphicsDevice;
             ContentManager c = d.Screens.content;
             MessagePane pane = new MessagePane(ref g, ref c);
-            GameTime t = new GameTime();
+            GameTime t = GameDriver.Frame(200);
             pane.AddMessage("a", MessagePane.MsgOptions.Select);
-            GameDriver.Advance(t, TimeSpan.FromMilliseconds(200));
             pane.Update(ref t);
             pane.Zap();
             pane.Update(ref t);
@@ -406,14 +405,6 @@ namespace ColonyDefense.Tests
         {
             List<ButtonActionable> buttons = (List<ButtonActionable>)GameDriver.Field(menu, "Buttons");
             return buttons.IndexOf(Assert.Single(buttons, b => b.GetFocus()));
-        }
-
-        private static void PadFrame(GameDriver d, GamePadDPad dpad, Vector2 stick)
-        {
-            GamePad.SetState(PlayerIndex.One, new GamePadState(new GamePadThumbSticks(stick, Vector2.Zero), new GamePadTriggers(), new GamePadButtons(), dpad));
-            d.Tick();
-            GameDriver.Release();
-            d.Tick();
         }
 
         private static void ClickDialog(GameDriver d, string button)
